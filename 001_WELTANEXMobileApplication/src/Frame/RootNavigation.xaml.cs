@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using WELTANEX.Mobile.Application.Navigation;
+
+namespace WELTANEX.Mobile.Application.Frame
+{
+    /// <summary>
+    /// By definition, the root navigation can never change
+    /// </summary>
+    public partial class RootNavigation : NavigationPage
+    {
+        public RootNavigation(Page rootPage) : base(rootPage)
+        {
+            // Loads the markup look after the base constructor has already pushed the root page.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CALVINO.Core.Models
+{
+    /// <summary>
+    /// Base for post creation data holding the post body.
+    /// </summary>
+    public abstract class CreatePostModeBase
+    {
+        public string Content { get; set; }
+    }
+}

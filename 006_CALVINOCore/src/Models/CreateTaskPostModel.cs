@@ -1,0 +1,11 @@
+namespace CALVINO.Core.Models
+{
+    /// <summary>
+    /// Task post data; can also update progress and assignee.
+    /// </summary>
+    public class CreateTaskPostModel : CreatePostModeBase
+    {
+        public int PercentageComplete { get; set; }
+        public UserModel AssignedTo { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace CALVINO.Core.Services
+{
+    internal static class TaskExtensions
+    {
+        /// <summary>Extension method to check cancellation support.</summary>
+        public async static Task<TResult> HandleCancellation<TResult>(this Task<TResult> asyncTask
+                                                                    , CancellationToken cancellationToken)
+        {
+            // Completes only on cancellation; the wrapped task keeps running and is not stopped by
+            // this helper.
+            var tcs = new TaskCompletionSource<TResult>();
+            cancellationToken.Register(() => tcs.TrySetCanceled());
+            var wrappedTask = asyncTask;
+            var first = await Task.WhenAny(wrappedTask, tcs.Task);
+            if (first == tcs.Task)
+            {
+                // Observes a later fault of the abandoned task so its exception is not left
+                // unobserved once the caller has moved on.
+                await asyncTask.ContinueWith(x => asyncTask.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+            }
+            // Awaiting the cancelled source throws TaskCanceledException; otherwise yields the
+            // original result or rethrows its fault.
+            return await first;
+        }
+    }
+}

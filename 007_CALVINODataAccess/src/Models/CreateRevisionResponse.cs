@@ -1,0 +1,20 @@
+using System;
+
+namespace CALVINO.DataAccess.Models
+{
+    /// <summary>
+    /// Result of creating a revision, holding the document and revision IDs.
+    /// </summary>
+    public class CreateRevisionResponse
+    {
+        public CreateRevisionResponse(Guid documentID, Guid revisionID)
+        {
+            DoumentID = documentID;
+            RevisionID = revisionID;
+        }
+
+        public Guid DoumentID { get; set; }
+
+        public Guid RevisionID { get; set; }
+    }
+}
