@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using Obratra.Mobile.DocumentCache.Helper;
 
 namespace Obratra.Mobile.Storage
 {

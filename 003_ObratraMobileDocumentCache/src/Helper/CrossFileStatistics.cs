@@ -1,4 +1,5 @@
 using System;
+using Obratra.Mobile.Storage;
 
 namespace Obratra.Mobile.DocumentCache.Helper {
     public static class CrossFileStatistics {

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.IO;
+using Obratra.Mobile.Storage;
 
 namespace Obratra.Mobile.DocumentCache.Helper {
     /// <summary>
