@@ -1,9 +1,13 @@
 using System;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+using CALVINO.Core.Services;
 
 namespace CALVINO.Core.Models
 {
 	/// <summary>
-	/// Plain holder for sign-in tokens; no field is checked or filled here, so any may be null or
+	/// Plain holder for sign-in tokens; no field is checked here, so any may be null or
 	/// default.
 	/// </summary>
 	public class AuthenticationTokenModel
@@ -17,5 +21,39 @@ namespace CALVINO.Core.Models
         public Guid SessionTokenId { get; set; }
         public DateTime AccessTokenExpiration { get; set; }
         public string IdentityToken { get; set; }
+
+        public AuthenticationTokenModel()
+        {
+        }
+
+        public AuthenticationTokenModel(JToken json)
+        {
+            ID = json.Value<string>("ID");
+            Token = json.Value<string>("Token");
+            AccessToken = json.Value<string>("AccessToken");
+            RefreshToken = json.Value<string>("RefreshToken");
+            ProfileId = Guid.Parse(json.Value<string>("ProfileId"));
+            SessionTokenId = Guid.Parse(json.Value<string>("SessionTokenId"));
+            AccessTokenExpiration = json.Value<DateTime>("AccessTokenExpiration");
+        }
+
+        /// <summary>
+        /// The token fields are read from "SecureToken" only when the status entry reports
+        /// success.
+        /// </summary>
+        public static OperationResults<AuthenticationTokenModel> CreateAuthenticationTokenModelResults(HttpStatusCode statusCode, string data)
+        {
+            var json = JObject.Parse(data);
+            var result = json["OperationResults"].FirstOrDefault();
+
+            var operationResults = new OperationResults<AuthenticationTokenModel>(statusCode, result);
+
+            if (operationResults.Success)
+            {
+                operationResults.Model = new AuthenticationTokenModel(json["SecureToken"]);
+            }
+
+            return operationResults;
+        }
     }
 }

@@ -33,6 +33,16 @@ namespace CALVINO.Core.Models
         PublicDynamicVirtualContainer = 10,
         [EnumRawValue(rawValue: "PUBLICDIRECTDYNAMICVIRTUALCONTAINER")]
         PublicDirectDynamicVirtualContainer = 11,
+        [EnumRawValue(rawValue: "VCFORM")]
+        VCForm = 12,
+        [EnumRawValue(rawValue: "VCTEAM")]
+        VCTeam = 13,
+        [EnumRawValue(rawValue: "VCINSPOINT")]
+        VCInsPoint = 14,
+        [EnumRawValue(rawValue: "VCTEST")]
+        VCTest = 15,
+        [EnumRawValue(rawValue: "FAVOURITE")]
+        Favourite = 16,
 
         /// <summary>
         /// Unknown has no raw value and is far from the other numbers, so no server string maps to

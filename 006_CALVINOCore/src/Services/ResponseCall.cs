@@ -36,6 +36,17 @@ namespace CALVINO.Core.Services
         FYADocuments,
         FYADiscussions,
         FYATasks,
-        CreateRevision
+        CreateRevision,
+        ContainerCustomFields,
+        ContainerStatuses,
+        ContainerUsers,
+        RevisionFile,
+        UploadDocumentFile,
+        UploadTaskAttachment,
+        UploadDiscussionAttachment,
+        DiscussionPostDetail,
+        UserDetailProfile,
+        Profile,
+        AuthService
     }
 }

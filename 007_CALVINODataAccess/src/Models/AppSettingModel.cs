@@ -1,5 +1,4 @@
 using CALVINO.Core.Models;
-using CALVINO.Core.Operations;
 using SQLite;
 
 namespace CALVINO.DataAccess.Models

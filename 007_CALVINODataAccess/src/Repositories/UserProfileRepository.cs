@@ -48,8 +48,9 @@ namespace CALVINO.DataAccess.Repositories
             else
             {
                 var mapper = configuration.CreateMapper();
-                // Map with one argument returns a new object copied from profile, so the update is
-                // keyed by the incoming profile's ID rather than currentProfile's.
+                // Map with one argument returns a new object copied from profile, so the stored
+                // row's ID is carried over first for the update to find that row.
+                profile.ID = currentProfile.ID;
                 currentProfile = mapper.Map<UserProfileModel, UserProfileModel>(profile);
                 await SqliteAsyncConnection.UpdateAsync(currentProfile);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Obratra.Mobile.Telemetry;
-using CALVINO.Core.Enums;
 using CALVINO.Core.Models;
 using CALVINO.Core.Services;
 using CALVINO.Core.Services.Interfaces;
