@@ -21,6 +21,8 @@ namespace Prism.Ioc
         IContainerRegistry RegisterSingleton(Type from, Type to);
 
         IContainerRegistry Register(Type from, Type to);
+
+        bool IsRegistered(Type type);
     }
 
     public static class IContainerProviderExtensions
@@ -56,6 +58,11 @@ namespace Prism.Ioc
         public static IContainerRegistry Register<T>(this IContainerRegistry containerRegistry)
         {
             return containerRegistry.Register(typeof(T), typeof(T));
+        }
+
+        public static bool IsRegistered<T>(this IContainerRegistry containerRegistry)
+        {
+            return containerRegistry.IsRegistered(typeof(T));
         }
 
         /// <summary>
@@ -120,6 +127,11 @@ namespace Prism.Ioc
         {
             _container.RegisterType(from, to);
             return this;
+        }
+
+        public bool IsRegistered(Type type)
+        {
+            return _container.IsRegistered(type);
         }
     }
 }

@@ -49,13 +49,14 @@ namespace WELTANEX.Mobile.Application.Auth
             get { return (string)GetValue(RedirectUrlProperty); }
             set
             {
-                if (string.Equals(_redirectUrl, value, StringComparison.Ordinal)) return;
+                if (string.Equals(RedirectUrl, value, StringComparison.Ordinal)) return;
                 SetValue(RedirectUrlProperty, value);
                 OnPropertyChanged(nameof(RedirectUrl));
             }
         }
         /// <summary>
-        /// OnNavigating looks for this value as a substring of each navigated URL.
+        /// The app's redirect address; the page binds the same address to RedirectUrl, which
+        /// OnNavigating looks for as a substring of each navigated URL.
         /// </summary>
         public string _redirectUrl = "https://localhost:44333/";
 
@@ -83,7 +84,7 @@ namespace WELTANEX.Mobile.Application.Auth
             // Any URL containing the redirect address counts as success. The full URL, query
             // included, is returned so OidcClient can read the authorization response. Navigation
             // is cancelled so the redirect target never loads.
-            if (e.Url.Contains(_redirectUrl))
+            if (e.Url.Contains(RedirectUrl))
             {
                 Debug.WriteLine($"Login was sucessful, sending up the invoke results");
                 // TrySetResult means only the first matching navigation completes the task; later
@@ -110,7 +111,7 @@ namespace WELTANEX.Mobile.Application.Auth
         /// The start URL is assigned on the main thread because the view's Source is UI state.
         /// ConfigureAwait(false) lets the caller resume off the UI thread.
         /// </summary>
-        public async Task<BrowserResult> InvokeAsync(BrowserOptions options)
+        public async Task<BrowserResult> InvokeAsync(BrowserOptions options, System.Threading.CancellationToken cancellationToken = default)
         {
             Device.BeginInvokeOnMainThread(
                 () =>

@@ -7,7 +7,6 @@ using PrismNav = Prism.Navigation;
 using WELTANEX.Mobile.Application.Events;
 using WELTANEX.Mobile.Application.Interfaces;
 using WELTANEX.Mobile.Application.Models;
-using WELTANEX.Mobile.Application.Repositories;
 using WELTANEX.Mobile.Application.ViewModels;
 using WELTANEX.Mobile.Application.Views;
 using CALVINO.Core.Models;

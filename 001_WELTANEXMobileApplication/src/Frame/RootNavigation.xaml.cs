@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using WELTANEX.Mobile.Application.Navigation;
 
 namespace WELTANEX.Mobile.Application.Frame
 {

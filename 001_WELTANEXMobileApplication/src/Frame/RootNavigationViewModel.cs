@@ -8,7 +8,6 @@ using CALVINO.Core.Models;
 using Xamarin.Forms;
 using Obratra.Mobile.Common.Extensions;
 using WELTANEX.Mobile.Application.ViewModels;
-using CALVINO.Core.Models.MobileUser;
 
 namespace WELTANEX.Mobile.Application.Frame
 {

@@ -20,7 +20,7 @@ namespace WELTANEX.Mobile.Application.Interfaces
         /// Gets a user info client to facilitate interfaces between the server OR the top-level IDP.
         /// Will cache the result as these can and likely will not be configured in run-time.
         /// </summary>
-        UserInfoClient GetUserInfoClient(string idToken);
+        UserInfoRequest GetUserInfoClient(string idToken);
 
         /// <summary>
         /// Client for asking the identity server whether a token is still active.

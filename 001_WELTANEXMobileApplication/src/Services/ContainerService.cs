@@ -49,7 +49,7 @@ namespace WELTANEX.Mobile.Application.Services
             ContainerType.Enterprise,
             ContainerType.Site,
             ContainerType.Project,
-            ContainerType.Folder,
+            ContainerType.DocumentFolder,
             ContainerType.VCForm,
             ContainerType.VCTeam,
             ContainerType.VCInsPoint,

@@ -5,7 +5,6 @@ using System;
 using System.Threading.Tasks;
 using System.IO;
 using CALVINO.Core.Models;
-using Obratra.Mobile.Storage.Models;
 
 namespace WELTANEX.Mobile.Application.Services
 {

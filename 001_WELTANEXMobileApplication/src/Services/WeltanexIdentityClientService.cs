@@ -97,7 +97,7 @@ namespace WELTANEX.Mobile.Application.Services
             var request = new LoginRequest
             {
                 BrowserDisplayMode = DisplayMode.Visible,
-                BackChannelExtraParameters = new {username = previousUsername, promptValue = "login"},
+                BackChannelExtraParameters = new System.Collections.Generic.Dictionary<string, string> {{"username", previousUsername}, {"promptValue", "login"}},
             };
             var result = await oidcClient.LoginAsync(request);         
 
@@ -163,7 +163,7 @@ namespace WELTANEX.Mobile.Application.Services
             return DateTime.Now < token.AccessTokenExpiration;
         }
 
-        private bool IsAuthServerDown(IntrospectionResponse response)
+        private bool IsAuthServerDown(TokenIntrospectionResponse response)
         {
             return response.IsError && response.Raw == null;
         }

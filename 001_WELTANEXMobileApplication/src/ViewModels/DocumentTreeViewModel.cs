@@ -42,7 +42,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
 
         private IPageDialogService _pageDialogService;
 
-        [Dependency]
+        [Unity.Dependency]
         public IPageDialogService PageDialogService
         {
             get { return _pageDialogService; }

@@ -1,4 +1,3 @@
-using Prism.Common;
 using Prism.Navigation;
 using System;
 using System.Collections.Generic;

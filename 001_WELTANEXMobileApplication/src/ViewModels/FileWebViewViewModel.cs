@@ -6,7 +6,6 @@ using System.Windows.Input;
 using WELTANEX.Mobile.Application.Exceptions;
 using WELTANEX.Mobile.Application.Interfaces;
 using WELTANEX.Mobile.Application.Localization;
-using WELTANEX.Mobile.Application.Messages;
 using WELTANEX.Mobile.Application.Models;
 using WELTANEX.Mobile.Application.Services;
 using WELTANEX.Mobile.Application.Utilities;
@@ -177,7 +176,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        CrossTelemetry.Current.TrackException(ex);
+                        Telemetry.TrackException(nameof(LoadData), ex);
 
                         StatusMessage = AppResources.ErrorUnexpected;
                     }

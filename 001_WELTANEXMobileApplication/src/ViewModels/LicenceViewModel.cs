@@ -1,5 +1,4 @@
 using Prism;
-using Prism.Common;
 using Prism.Navigation;
 using System.Diagnostics;
 using System.Windows.Input;

@@ -1,4 +1,3 @@
-using Prism.AppModel;
 using Prism.Mvvm;
 using Prism.Navigation;
 using System;
@@ -11,7 +10,6 @@ using WELTANEX.Mobile.Application.Localization;
 using CALVINO.Core.Services.Interfaces;
 using CALVINO.DataAccess.Models;
 using CALVINO.DataAccess.Services;
-using WELTANEX.Mobile.Application.Messages;
 using CALVINO.Core;
 using WELTANEX.Mobile.Application.Utilities;
 using Obratra.Mobile.Telemetry;

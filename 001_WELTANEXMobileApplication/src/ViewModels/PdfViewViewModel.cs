@@ -1,5 +1,4 @@
 using Prism;
-using Prism.AppModel;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Navigation;
@@ -11,7 +10,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using WELTANEX.Mobile.Application.Exceptions;
-using WELTANEX.Mobile.Application.Extensions;
 using WELTANEX.Mobile.Application.Interfaces;
 using WELTANEX.Mobile.Application.Localization;
 using WELTANEX.Mobile.Application.Models;
@@ -154,7 +152,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            Obratra.Mobile.Telemetry.CrossTelemetry.Current.TrackException(ex);
+                            Obratra.Mobile.Telemetry.Telemetry.TrackException(nameof(LoadData), ex);
                             StatusMessage = AppResources.ErrorUnexpected;
                         }
                     });

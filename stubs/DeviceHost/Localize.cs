@@ -1,0 +1,10 @@
+// Stand-in for 002's WELTANEX.Mobile.Droid.Localization.Localize: the device language is this machine's current
+// culture (PlatformCulture reads it); ILocalize has no members the shared code calls.
+using Obratra.Mobile.Common.Localization;
+
+namespace DeviceHost
+{
+    public class Localize : ILocalize
+    {
+    }
+}
