@@ -306,7 +306,7 @@ namespace CalvinoServer
                 ["PercentComplete"] = (int)rev["PercentComplete"], ["State"] = (string)rev["State"], ["AvailableStatuses"] = statuses,
                 ["Keywords"] = KeywordsJson(rev, containerID), ["CustomFields"] = CustomFieldsJson(rev, containerID),
                 ["Files"] = new JsonArray(rev["FileIDs"].AsArray().Select(f => (JsonNode)FileJson(Guid.Parse((string)f), Id(rev), Guid.Parse((string)f) == primary)).ToArray()),
-                ["InternalRecipients"] = Users(rev["Recipients"]), ["Workflows"] = new JsonArray()
+                ["InternalRecipients"] = Users(rev["Recipients"]), ["Workflows"] = Copy(rev["Workflows"]) ?? new JsonArray()
             };
         }
 

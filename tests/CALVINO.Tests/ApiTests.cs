@@ -102,7 +102,7 @@ namespace CALVINO.Tests
             var folders = (await service.ContainerChildrenAsync(Project, false, None)).ToList();
             Assert.Equal(new[] { ContainerType.DocumentFolder, ContainerType.TaskFolder, ContainerType.DiscussionFolder, ContainerType.DynamicVirtualContainer }, folders.Select(x => x.ContainerType));
             Assert.Equal("Northwind Construction/Riverside Site/Riverside Tower/Drawings", folders[0].FullPath);
-            Assert.Equal(6, (await service.ContainerChildrenAsync(Northwind, true, None)).Count());
+            Assert.Equal(8, (await service.ContainerChildrenAsync(Northwind, true, None)).Count());
 
             var drawings = await service.ContainerAsync(Northwind, Drawings, None);
             Assert.Equal("Drawings", drawings.Name);

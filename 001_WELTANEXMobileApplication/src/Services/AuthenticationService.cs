@@ -24,6 +24,8 @@ namespace WELTANEX.Mobile.Application.Services
         private readonly IDatabaseSetupService _databaseSetupService;
         private readonly ICookieCutter _cookieCutter;
         private readonly ISyncService _syncService;
+        private readonly IDemoModeService _demoModeService;
+        private readonly DemoDatabase _demoDatabase;
 
         public AuthenticationService(IWeltanexIdentityClientService identityClientService,
             IIdentityModelClientFactory identityClientFactory,
@@ -32,7 +34,9 @@ namespace WELTANEX.Mobile.Application.Services
             ICurrentUserService currentUserService,
             IDatabaseSetupService databaseSetupService,
             ICookieCutter cookieCutter,
-            ISyncService syncService)
+            ISyncService syncService,
+            IDemoModeService demoModeService,
+            DemoDatabase demoDatabase)
         {
             _identityClientService = identityClientService;
             _identityClientFactory = identityClientFactory;
@@ -42,6 +46,8 @@ namespace WELTANEX.Mobile.Application.Services
             _databaseSetupService = databaseSetupService;
             _cookieCutter = cookieCutter;
             _syncService = syncService;
+            _demoModeService = demoModeService;
+            _demoDatabase = demoDatabase;
         }
 
         /// <summary>
@@ -58,10 +64,18 @@ namespace WELTANEX.Mobile.Application.Services
 
         /// <summary>
         /// The signed-in user (or, after a restart, the user who signed in last), with an expired
-        /// token refreshed; null when nobody is signed in or the token cannot be refreshed.
+        /// token refreshed; null when nobody is signed in or the token cannot be refreshed. In demo
+        /// mode, the demo user of the demo database, without the sign-in server.
         /// </summary>
         public async Task<UserProfileModel> GetActiveUserProfileAsync()
         {
+            if (_demoModeService.IsDemoMode)
+            {
+                var demoUser = await _demoDatabase.OpenAsync();
+                _userProfileFacade.SetCurrentUser(demoUser);
+                return demoUser;
+            }
+
             var profile = _currentUserService.CurrentUser ?? await _userProfileFacade.GetMostRecentlyLoggedInAsync();
             if (profile?.AccessToken == null) return null;
 
@@ -87,10 +101,18 @@ namespace WELTANEX.Mobile.Application.Services
 
         /// <summary>
         /// Ends the session at the server, then drops the user's tokens, the browser's cookies and
-        /// the queued requests, and leaves the app without a current user.
+        /// the queued requests, and leaves the app without a current user. Logging out of demo mode
+        /// ends it, with no server to tell.
         /// </summary>
         public async Task LogOutCurrentUserAsync()
         {
+            if (_demoModeService.IsDemoMode)
+            {
+                _demoModeService.EndDemoMode();
+                _userProfileFacade.SetCurrentUser(null);
+                return;
+            }
+
             var profile = _currentUserService.CurrentUser;
             if (profile != null)
             {

@@ -15,7 +15,7 @@ namespace WELTANEX.Mobile.Application.Services
         /// <summary>
         /// Stores the id of the user that the database was initialized for
         /// </summary>
-        private static string _currentDatabaseUserId;
+        private string _currentDatabaseUserId;
 
         private readonly ISqliteMigrator _migrator;
         public string CurrentDatabaseUserId => _currentDatabaseUserId;

@@ -4,7 +4,8 @@ using WELTANEX.Mobile.Application.Interfaces;
 namespace WELTANEX.Mobile.Application.Services
 {
     /// <summary>
-    /// Demo mode is the IsDemoMode setting, so it is kept across restarts.
+    /// Demo mode is the IsDemoMode setting, so it is kept across restarts. The app treats itself as
+    /// offline while in demo mode, so no server is called.
     /// </summary>
     public class DemoModeService : IDemoModeService
     {
@@ -20,11 +21,18 @@ namespace WELTANEX.Mobile.Application.Services
         public void BeginDemoMode()
         {
             _demoSettings.IsDemoMode = true;
+            _demoSettings.OfflineMode = true;
         }
 
+        /// <summary>
+        /// Outside demo mode this does nothing, so the user's own offline mode setting stays.
+        /// </summary>
         public void EndDemoMode()
         {
+            if (!_demoSettings.IsDemoMode) return;
+
             _demoSettings.IsDemoMode = false;
+            _demoSettings.OfflineMode = false;
         }
     }
 }

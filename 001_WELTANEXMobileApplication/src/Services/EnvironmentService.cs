@@ -38,7 +38,7 @@ namespace WELTANEX.Mobile.Application.Services
                 var apiServerUri = new Uri(string.IsNullOrEmpty(apiServerUrlOverride) ? environment.Value<string>("ApiServerUrl") : apiServerUrlOverride);
 
                 _environments.Add(new WeltanexEnvironment(apiService, clientFactoryWrapper, environmentSettings, apiServerUri,
-                    new IdentityModelClientFactory(key, appSettingsService), key, environment.Value<string>("Name")));
+                    new IdentityModelClientFactory(key, appSettingsService), key, environment.Value<string>("Name"), demoModeService));
             }
             _environments.Add(new DemoEnvironment(demoModeService));
         }

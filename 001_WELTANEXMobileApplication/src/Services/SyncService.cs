@@ -3,9 +3,11 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using CALVINO.DataAccess.Services;
 using Prism.Events;
 using WELTANEX.Mobile.Application.Events;
 using WELTANEX.Mobile.Application.Interfaces;
+using Xamarin.Essentials;
 
 namespace WELTANEX.Mobile.Application.Services
 {
@@ -13,7 +15,8 @@ namespace WELTANEX.Mobile.Application.Services
     /// Runs queued container requests one at a time in the background. A failed network call is
     /// tried again after a wait; the result of a successful one goes to the request's callback.
     /// NetworkActivityEvent is published true when a request starts and false once the queue is
-    /// empty.
+    /// empty. Offline (offline mode set or no network access) nothing is queued, so the app shows
+    /// only what is cached.
     /// </summary>
     public class SyncService : ISyncService
     {
@@ -21,6 +24,7 @@ namespace WELTANEX.Mobile.Application.Services
         private const int RetryWaitPeriodMilliseconds = 2000;
 
         private readonly IEventAggregator _eventAggregator;
+        private readonly ICommonSettings _commonSettings;
         private readonly ConcurrentQueue<ISyncServiceContainerRequest> _requests = new ConcurrentQueue<ISyncServiceContainerRequest>();
         /// <summary>
         /// Held by the running request, which releases it when done.
@@ -32,9 +36,10 @@ namespace WELTANEX.Mobile.Application.Services
         private readonly SemaphoreSlim _requestAdded = new SemaphoreSlim(0);
         private Task _listener;
 
-        public SyncService(IEventAggregator eventAggregator)
+        public SyncService(IEventAggregator eventAggregator, ICommonSettings commonSettings)
         {
             _eventAggregator = eventAggregator;
+            _commonSettings = commonSettings;
         }
 
         public void AddContainerRequest<T>(Guid containerId,
@@ -42,6 +47,8 @@ namespace WELTANEX.Mobile.Application.Services
                                            Func<Guid, T, Task> updatedDataCallback,
                                            CancellationToken cancellationToken)
         {
+            if (_commonSettings.OfflineMode || Connectivity.NetworkAccess == NetworkAccess.None) return;
+
             _requests.Enqueue(new ContainerRequest<T>(containerId, dataRequest, updatedDataCallback, cancellationToken));
             _requestAdded.Release();
         }

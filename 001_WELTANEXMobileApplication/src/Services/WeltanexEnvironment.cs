@@ -16,6 +16,7 @@ namespace WELTANEX.Mobile.Application.Services
         readonly IdentityClientFactoryWrapper _clientFactoryWrapper;
         readonly IIdentityModelClientFactory _targetIdClientFactory;
         readonly IEnvironmentSettings _environmentSettings;
+        readonly IDemoModeService _demoModeService;
         public string HumanFriendlyName{get;}
 
         public string Key{get;}
@@ -26,7 +27,8 @@ namespace WELTANEX.Mobile.Application.Services
             Uri apiServerUri, 
             IIdentityModelClientFactory idClientFactory, 
             string key, 
-            string name)
+            string name,
+            IDemoModeService demoModeService)
         {
             _apiService = apiService;
             _apiServerUri = apiServerUri;
@@ -35,14 +37,17 @@ namespace WELTANEX.Mobile.Application.Services
             _environmentSettings = environmentSettings;
             Key = key;
             HumanFriendlyName = name;
+            _demoModeService = demoModeService;
         }
 
         /// <summary>
         /// All three steps must run together, otherwise API calls and sign-in target different
-        /// servers; the key is stored last so the choice can be restored next time.
+        /// servers; the key is stored last so the choice can be restored next time. Picking a
+        /// server environment leaves demo mode.
         /// </summary>
         public void SwitchTo()
         {
+            _demoModeService.EndDemoMode();
             _apiService.ChangeServer(_apiServerUri);
             _clientFactoryWrapper.ClientFactory = _targetIdClientFactory;
             _environmentSettings.MostRecentEnvironmentKey = Key;

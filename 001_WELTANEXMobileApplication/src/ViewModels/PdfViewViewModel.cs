@@ -141,6 +141,8 @@ namespace WELTANEX.Mobile.Application.ViewModels
                             DocumentName = $"{ _document.Name}";
                             // A stream passed in through navigation takes priority over the cache.
                             if (DocumentStream == null) DocumentStream = await _weltanexDocumentCache.GetFileStreamAsync(_document);
+                            // The view loads the stream into its viewer.
+                            DocumentReady?.Invoke(this, EventArgs.Empty);
                         }
                         catch (DocumentNotCachedException)
                         {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Prism.Navigation;
+using WELTANEX.Mobile.Application.Exceptions;
 using WELTANEX.Mobile.Application.Interfaces;
 using WELTANEX.Mobile.Application.Services;
 using WELTANEX.Mobile.Application.Utilities;
@@ -99,7 +100,15 @@ namespace WELTANEX.Mobile.Application.ViewModels.DocumentTree
             }
             else
             {
-                await _nativeViewerService.OpenDocumentAsync(parameters);
+                // The in-app viewers report a missing file themselves; the device viewer cannot.
+                try
+                {
+                    await _nativeViewerService.OpenDocumentAsync(parameters);
+                }
+                catch (EmptyFileIdException)
+                {
+                    _userInteractionService.ShowAlert("EmptyFileId", "Information");
+                }
             }
         }
     }
