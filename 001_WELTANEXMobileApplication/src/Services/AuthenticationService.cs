@@ -16,7 +16,7 @@ namespace WELTANEX.Mobile.Application.Services
     /// </summary>
     public class AuthenticationService : IAuthenticationService
     {
-        private readonly IWeltanexIdentityClientService _identityClientService;
+        private readonly WeltanexIdentityClientService _identityClientService;
         private readonly IIdentityModelClientFactory _identityClientFactory;
         private readonly IUserProfileService _userProfileService;
         private readonly IUserProfileFacade _userProfileFacade;
@@ -27,7 +27,7 @@ namespace WELTANEX.Mobile.Application.Services
         private readonly IDemoModeService _demoModeService;
         private readonly DemoDatabase _demoDatabase;
 
-        public AuthenticationService(IWeltanexIdentityClientService identityClientService,
+        public AuthenticationService(WeltanexIdentityClientService identityClientService,
             IIdentityModelClientFactory identityClientFactory,
             IUserProfileService userProfileService,
             IUserProfileFacade userProfileFacade,
@@ -55,11 +55,12 @@ namespace WELTANEX.Mobile.Application.Services
         /// </summary>
         public async Task<AuthenticationTokenModel> RequestLoginAsync(IBrowser loginWebView)
         {
-            var oidcClient = await CreateOidcClientAsync(loginWebView);
+            var authService = await _userProfileService.GetAuthLocationAsyn();
+            var oidcClient = new OidcClient(_identityClientFactory.GetClientOptions(loginWebView, authService));
             var result = await oidcClient.LoginAsync(new LoginRequest());
             if (result.IsError) return null;
 
-            return BuildTokenModel(result);
+            return await _identityClientService.BuildTokenModel(result, authService);
         }
 
         /// <summary>
@@ -175,23 +176,6 @@ namespace WELTANEX.Mobile.Application.Services
             await _userProfileFacade.SetLoggedInAsync(profile);
             _userProfileFacade.SetCurrentUser(profile);
             return profile;
-        }
-
-        /// <summary>
-        /// The login id is the "sub" claim and the profile id the "ProfileID" claim.
-        /// </summary>
-        private static AuthenticationTokenModel BuildTokenModel(LoginResult result)
-        {
-            return new AuthenticationTokenModel
-            {
-                ID = result.User.FindFirst("sub").Value,
-                Token = result.AccessToken,
-                RefreshToken = result.RefreshToken,
-                AccessToken = result.AccessToken,
-                AccessTokenExpiration = result.AccessTokenExpiration,
-                ProfileId = Guid.Parse(result.User.FindFirst("ProfileID").Value),
-                IdentityToken = result.IdentityToken
-            };
         }
     }
 }

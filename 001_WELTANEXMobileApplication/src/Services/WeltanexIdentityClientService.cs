@@ -108,7 +108,7 @@ namespace WELTANEX.Mobile.Application.Services
         /// VID logins look the profile up on the server by the "sub" claim; other clients carry it
         /// in a "ProfileID" claim. Either way profileId must parse as a Guid or Guid.Parse throws.
         /// </summary>
-        private async Task<AuthenticationTokenModel> BuildTokenModel(LoginResult result, AuthService authService)
+        internal async Task<AuthenticationTokenModel> BuildTokenModel(LoginResult result, AuthService authService)
         {
             var loginId = result.User.FindFirst("sub").Value;
             string profileId = "";
