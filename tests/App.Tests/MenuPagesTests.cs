@@ -79,6 +79,22 @@ namespace App.Tests
         }
 
         /// <summary>
+        /// Documents with no folder kept (Change enterprise was opened, nothing picked) shows Change enterprise again.
+        /// </summary>
+        [Fact]
+        public void DocumentsWithNoFolderKeptShowsChangeEnterprise()
+        {
+            using (var device = new Device())
+            {
+                device.SignIn();
+                OpenFromMenu(device, "Change enterprise");
+                OpenFromMenu(device, "Documents");
+                Assert.IsType<ChangeEnterprise>(device.Screen.Page);
+                Assert.Contains("row: Northwind Construction", device.Screen.Text);
+            }
+        }
+
+        /// <summary>
         /// The Preferences switches keep their values when the app is started again.
         /// </summary>
         [Fact]

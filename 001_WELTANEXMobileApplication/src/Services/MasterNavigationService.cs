@@ -2,12 +2,14 @@ using Prism.Events;
 using WELTANEX.Mobile.Application.Events;
 using WELTANEX.Mobile.Application.Interfaces;
 using WELTANEX.Mobile.Application.Models;
+using Xamarin.Forms;
 
 namespace WELTANEX.Mobile.Application.Services
 {
     /// <summary>
     /// Asks the main page to show ChangeEnterprise in a new RootNavigation, which leaves no back
-    /// stack.
+    /// stack. The request is posted to the main thread, so it takes effect after a navigation under way
+    /// (one whose page asks for it while being shown) has set the main page's Detail.
     /// </summary>
     public class MasterNavigationService : IMasterNavigationService
     {
@@ -20,7 +22,7 @@ namespace WELTANEX.Mobile.Application.Services
 
         public void NavigateToChooseEnterpriseClearingBackStack()
         {
-            _eventAggregator.GetEvent<MasterNavigationRequestEvent>().Publish(new MasterNavigationRequestInfo { Uri = "RootNavigation/ChangeEnterprise" });
+            Device.BeginInvokeOnMainThread(() => _eventAggregator.GetEvent<MasterNavigationRequestEvent>().Publish(new MasterNavigationRequestInfo { Uri = "RootNavigation/ChangeEnterprise" }));
         }
     }
 }
