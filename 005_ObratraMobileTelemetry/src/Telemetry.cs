@@ -138,7 +138,7 @@ namespace Obratra.Mobile.Telemetry
 		/// <param name="value">Value.</param>
 		public static void TrackMetric(string metricName, double value)
 		{
-			TrackMetric(metricName, new Dictionary<string, string>());
+			TrackMetric(metricName, new Dictionary<string, string> { { "value", value.ToString(System.Globalization.CultureInfo.InvariantCulture) } });
 		}
 		/// <summary>
 		/// Track the event count.
@@ -190,9 +190,9 @@ namespace Obratra.Mobile.Telemetry
 			{
 				properties = new Dictionary<string, string>();
 			}
-			// Add writes into the caller's dictionary and throws ArgumentException if it already
-			// holds a "duration" key.
-			properties.Add("duration", duration.ToString());
+			// A copy gets the "duration", so the caller's dictionary is left as it was and can be
+			// passed again.
+			properties = new Dictionary<string, string>(properties) { ["duration"] = duration.ToString() };
 			CrossTelemetry.Current.TrackPageView(pageName, properties);
 		}
 		/// <summary>

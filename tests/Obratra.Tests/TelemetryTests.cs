@@ -25,9 +25,13 @@ namespace Obratra.Tests
                 Telemetry.TrackEvent("Module", "Subject", "Action");
                 try { throw new InvalidOperationException("boom"); }
                 catch (Exception ex) { Telemetry.TrackException("Open", ex); }
+                Telemetry.TrackMetric("Cache size", 2.5);
+                var pageProperties = new Dictionary<string, string> { { "from", "Menu" } };
+                Telemetry.TrackPageView("About", 3, pageProperties);
+                Telemetry.TrackPageView("About", 4, pageProperties);
 
                 var lines = File.ReadAllLines(log);
-                Assert.Equal(3, lines.Length);
+                Assert.Equal(6, lines.Length);
                 Assert.Contains("\"event\":\"API Test\"", lines[0]);
                 Assert.Contains("\"documentID\":\"42\"", lines[0]);
                 Assert.Contains("\"Duration\":", lines[0]);
@@ -35,6 +39,9 @@ namespace Obratra.Tests
                 Assert.Contains("\"AuthenticatedUserId\":\"Unknown\"", lines[1]);
                 Assert.Contains("\"event\":\"Open\"", lines[2]);
                 Assert.Contains("\"ExceptionMessage\":\"boom\"", lines[2]);
+                Assert.Contains("\"value\":\"2.5\"", lines[3]);
+                Assert.Contains("\"duration\":\"4\"", lines[5]);
+                Assert.Equal(new[] { "from" }, pageProperties.Keys);
             }
             finally
             {
