@@ -33,6 +33,10 @@ namespace WELTANEX.Mobile.Droid
         DataScheme = "vp-weltanex",
         DataHost = "*",
         Categories = new[] { Android.Content.Intent.CategoryDefault })]
+    [IntentFilter(new[] { Android.Content.Intent.ActionView },
+        DataScheme = "file",
+        DataMimeType = "*/*",
+        Categories = new[] { Android.Content.Intent.CategoryDefault })]
     public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
         WELTANEX.Mobile.Application.App _application;
@@ -62,9 +66,11 @@ namespace WELTANEX.Mobile.Droid
         }
 
 
-        public override void OnCreate(Bundle savedInstanceState, PersistableBundle persistentState)
+        // Runs after OnCreate on every start, so the shared app exists when a file opened with
+        // this app is handed to it.
+        protected override void OnPostCreate(Bundle savedInstanceState)
         {
-            base.OnCreate(savedInstanceState, persistentState);
+            base.OnPostCreate(savedInstanceState);
 
             if (this.Intent.Scheme == "file")
             {
