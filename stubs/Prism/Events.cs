@@ -1,6 +1,6 @@
 // Stand-in for Prism.Events (Prism 7.x): EventAggregator, PubSubEvent<T> and ThreadOption, written from the app's calls.
 // Subscribers are held with strong references whatever keepSubscriberReferenceAlive says (Prism holds them weakly when it
-// is false): a subscription lasts as long as the event aggregator.
+// is false): a subscription lasts until it is unsubscribed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,6 +70,17 @@ namespace Prism.Events
             lock (_subscriptions)
             {
                 _subscriptions.Add(new Subscription { Action = action, ThreadOption = threadOption, Filter = filter });
+            }
+        }
+
+        /// <summary>
+        /// Removes the subscriptions of this action (a method of the same target).
+        /// </summary>
+        public void Unsubscribe(Action<TPayload> subscriber)
+        {
+            lock (_subscriptions)
+            {
+                _subscriptions.RemoveAll(s => s.Action == subscriber);
             }
         }
 

@@ -1,15 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using CALVINO.Core.Models;
 using CALVINO.DataAccess.Repositories;
 using CALVINO.DataAccess.Services;
 using DeviceHost;
 using Prism;
+using Prism.Events;
 using Prism.Ioc;
 using Syncfusion.SfPdfViewer.XForms;
 using WELTANEX.Mobile.Application.Interfaces;
+using WELTANEX.Mobile.Application.Services;
 using WELTANEX.Mobile.Application.ViewModels;
 using WELTANEX.Mobile.Application.Views;
 using Xamarin.Essentials;
@@ -21,6 +25,7 @@ namespace App.Tests
     public class DocumentTreeTests
     {
         static readonly Guid Drawings = new Guid("40000000-0000-0000-0000-000000000001");
+        static readonly Guid ReviewPack = new Guid("40000000-0000-0000-0000-000000000004");
 
         static T Resolve<T>() => PrismApplicationBase.Current.Container.Resolve<T>();
 
@@ -208,6 +213,45 @@ namespace App.Tests
             {
                 OpenDrawings(device);
                 Assert.Contains("alert: Information - This document has no file.", device.Do("tap", "Door schedule").Text);
+            }
+        }
+    
+        /// <summary>
+        /// The review pack's (a dynamic virtual container's) contents are asked for, then a folder's, before the queue
+        /// runs: the pack's refresh still caches its documents as attachments.
+        /// </summary>
+        [Fact]
+        public void VirtualContainerRefreshCachesItsAttachmentsWhenAFolderWasAskedForAfterIt()
+        {
+            using (var device = new Device())
+            {
+                device.SignIn();
+                var queue = new HeldSyncService();
+                var service = new ContainerService(Resolve<IContainerDataService>(), Resolve<IContainerRepository>(), Resolve<IDocumentSummaryRepository>(),
+                    Resolve<IAttachmentSummaryRepository>(), Resolve<IFavouriteRepository>(), queue, Resolve<IEventAggregator>());
+                service.GetContainerContentsWithNetworkUpdateAsync(ReviewPack, ContainerType.DynamicVirtualContainer, CancellationToken.None).Wait();
+                service.GetContainerContentsWithNetworkUpdateAsync(Drawings, ContainerType.DocumentFolder, CancellationToken.None).Wait();
+                foreach (var request in queue.Requests)
+                    request().Wait();
+
+                Assert.Equal(2, service.GetContainerContentsAsync(ReviewPack, ContainerType.DynamicVirtualContainer, CancellationToken.None).Result.Documents.Count());
+            }
+        }
+
+        /// <summary>A sync queue that holds its requests until the test runs them.</summary>
+        sealed class HeldSyncService : ISyncService
+        {
+            public readonly List<Func<Task>> Requests = new List<Func<Task>>();
+
+            public void AddContainerRequest<T>(Guid containerId, Func<CancellationToken, Task<T>> dataRequest, Func<Guid, T, Task> updatedDataCallback, CancellationToken cancellationToken) =>
+                Requests.Add(async () => await updatedDataCallback(containerId, await dataRequest(cancellationToken)));
+
+            public Task ClearAllRequests() => Task.CompletedTask;
+
+            public Task ProcessSingleRequest() => Task.CompletedTask;
+
+            public void StartRequestStackListener()
+            {
             }
         }
     }

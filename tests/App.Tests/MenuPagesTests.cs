@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CALVINO.DataAccess.Services;
 using Prism;
+using DeviceHost;
 using Prism.Ioc;
+using Prism.Navigation;
 using WELTANEX.Mobile.Application.Interfaces;
+using WELTANEX.Mobile.Application.ViewModels;
 using WELTANEX.Mobile.Application.Views;
 using Xamarin.Essentials;
 using Xunit;
@@ -56,6 +60,29 @@ namespace App.Tests
                 Assert.Equal(0, Favourites());
                 Assert.Contains("favourite_checked.svg", device.Do("tap", "favourite_unchecked.svg").Text);
                 Assert.Equal(1, Favourites());
+            }
+        }
+
+        /// <summary>
+        /// The favourites list and its empty state are set on the UI thread, where the page reads them.
+        /// </summary>
+        [Fact]
+        public void FavouritesAreSetOnTheUiThread()
+        {
+            using (var device = new Device())
+            {
+                device.SignIn();
+                OpenFromMenu(device, "Favourites");
+                var favourites = (FavouritesViewModel)device.Screen.Page.BindingContext;
+                var setOffTheUiThread = new List<string>();
+                favourites.PropertyChanged += (sender, e) =>
+                {
+                    if (!HostPlatform.Ui.IsCurrent) setOffTheUiThread.Add(e.PropertyName);
+                };
+                HostPlatform.Ui.Invoke(() => favourites.OnNavigatedTo(new NavigationParameters()));
+                device.Settle();
+
+                Assert.Empty(setOffTheUiThread);
             }
         }
 

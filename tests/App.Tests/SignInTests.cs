@@ -3,12 +3,19 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using CALVINO.Core.Models;
 using CALVINO.Core.Services.Interfaces;
 using CALVINO.DataAccess.Services;
+using IdentityModel.Client;
+using IdentityModel.OidcClient;
+using IdentityModel.OidcClient.Browser;
 using Prism;
 using Prism.Ioc;
 using WELTANEX.Mobile.Application.Interfaces;
+using WELTANEX.Mobile.Application.Services;
 using WELTANEX.Mobile.Application.Views;
 using Xunit;
 
@@ -60,6 +67,39 @@ namespace App.Tests
 
                 Assert.IsType<ChangeEnterprise>(device.SignIn().Page);
             }
+        }
+
+        /// <summary>
+        /// A refresh from a sign-in server that issues no new refresh token keeps the one the app holds.
+        /// </summary>
+        [Fact]
+        public async Task RefreshWithoutANewRefreshTokenKeepsTheOldOne()
+        {
+            using (var device = new Device(false))
+            {
+                var identity = new WeltanexIdentityClientService(new AccessTokenOnlyClients(), Resolve<IUserProfileService>());
+                var token = await identity.RefreshToken(new AuthenticationTokenModel { RefreshToken = "refresh-1" });
+                Assert.Equal(("access-2", "refresh-1"), (token.AccessToken, token.RefreshToken));
+            }
+        }
+
+        /// <summary>Identity clients whose token endpoint answers a refresh with an access token alone.</summary>
+        sealed class AccessTokenOnlyClients : HttpMessageHandler, IIdentityModelClientFactory
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK)
+                {
+                    Content = new StringContent("{\"access_token\":\"access-2\",\"token_type\":\"Bearer\",\"expires_in\":3600}", Encoding.UTF8, "application/json")
+                });
+
+            public TokenClient GetTokenClient() =>
+                new TokenClient(new HttpClient(this), new TokenClientOptions { Address = "http://localhost/connect/token", ClientId = "WeltanexMobile" });
+
+            public UserInfoRequest GetUserInfoClient(string idToken) => throw new NotSupportedException();
+
+            public IntrospectionClient GetIntrospectionClient() => throw new NotSupportedException();
+
+            public OidcClientOptions GetClientOptions(IBrowser webView, AuthService authService) => throw new NotSupportedException();
         }
 
         /// <summary>

@@ -113,13 +113,13 @@ namespace WELTANEX.Mobile.Application.Auth
         /// </summary>
         public async Task<BrowserResult> InvokeAsync(BrowserOptions options, System.Threading.CancellationToken cancellationToken = default)
         {
+            _tcs = new TaskCompletionSource<BrowserResult>();
             Device.BeginInvokeOnMainThread(
                 () =>
                 {
                     Source = options.StartUrl;
                 });
 
-            _tcs = new TaskCompletionSource<BrowserResult>();
             return await _tcs.Task.ConfigureAwait(false);
         }
     }

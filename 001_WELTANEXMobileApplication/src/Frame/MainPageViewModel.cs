@@ -59,8 +59,8 @@ namespace WELTANEX.Mobile.Application.Frame
             // previous value.
             if (parameters.ContainsKey("title")) Title = (string)parameters["title"] + " and Prism";
 
-            // Subscribes on every navigation to this page and nothing here unsubscribes, so
-            // returning to this page can add another handler.
+            // Removed before subscribing, so returning to this page keeps one handler.
+            EventAggregator.GetEvent<MasterNavigationRequestEvent>().Unsubscribe(OnMasterNavigationRequest);
             EventAggregator.GetEvent<MasterNavigationRequestEvent>().Subscribe(OnMasterNavigationRequest);
         }
         #endregion

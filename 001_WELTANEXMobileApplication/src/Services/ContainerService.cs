@@ -181,12 +181,10 @@ namespace WELTANEX.Mobile.Application.Services
         {
             var contents = await GetContainerContentsAsync(containerId, containerType, cancellationToken);
 
-            // Stored on the service so UpdateContentsCacheAsync can tell later whether to cache
-            // attachments; a newer request overwrites it before an older refresh finishes, so the
-            // last request's type wins.
-            _containerType = containerType;
+            // Stored on the service as the queued refresh runs (the queue runs one request at a
+            // time), so UpdateContentsCacheAsync caches attachments for this request's type.
             _syncService.AddContainerRequest(containerId, async token =>
-                await _containerDataService.ContainerContents(containerId, containerType, token), UpdateContentsCacheAsync, cancellationToken);
+                await _containerDataService.ContainerContents(containerId, containerType, token), (id, contents) => { _containerType = containerType; return UpdateContentsCacheAsync(id, contents); }, cancellationToken);
 
             return contents;
         }
@@ -300,8 +298,8 @@ namespace WELTANEX.Mobile.Application.Services
         }
 
         /// <summary>
-        /// Only acts when the last requested contents type is a VC type; attachments are keyed by
-        /// ItemRevisionId, not ID.
+        /// Only acts when the type of the contents being cached is a VC type; attachments are keyed
+        /// by ItemRevisionId, not ID.
         /// </summary>
         public async Task RetrieveVCItems(Guid containerId, ContainerContentsModel contents)
         {

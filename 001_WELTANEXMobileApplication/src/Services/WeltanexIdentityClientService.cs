@@ -77,7 +77,7 @@ namespace WELTANEX.Mobile.Application.Services
             {
                 // VID clients get the end-session URL with the token and post-logout target in the
                 // query string, and the separate post-logout option is cleared.
-                string _redirectUri= string.Format("{0}connect/endsession?id_token_hint={1}&post_logout_redirect_uri = {2}",localOptions.Authority,localIdentityToken, idServerLogout);
+                string _redirectUri= string.Format("{0}connect/endsession?id_token_hint={1}&post_logout_redirect_uri={2}",localOptions.Authority,localIdentityToken, idServerLogout);
                 oidcClient.Options.RedirectUri = _redirectUri;
                 oidcClient.Options.PostLogoutRedirectUri = "";
             }
@@ -195,9 +195,9 @@ namespace WELTANEX.Mobile.Application.Services
             // Expiry is local time plus the lifetime in seconds, e.g. ExpiresIn 3600 at 10:00
             // gives 11:00, matching the DateTime.Now check in IsTokenValid.
             token.AccessTokenExpiration = DateTime.Now.AddSeconds(response.ExpiresIn);
-            // Replaced together with the access token, because the server may issue a new refresh
-            // token on each refresh.
-            token.RefreshToken = response.RefreshToken;
+            // Replaced together with the access token when the server issues a new refresh token;
+            // a server that issues none keeps the old one valid.
+            token.RefreshToken = response.RefreshToken ?? token.RefreshToken;
 
             return token;
         }

@@ -93,7 +93,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
             AreNoFavourites = false;
 
             // Get a list of favourites
-            List<FavouriteModel> items = await _containerService.GetFavouritesAsync().ConfigureAwait(false);
+            List<FavouriteModel> items = await _containerService.GetFavouritesAsync();
 
             // Create collection of favourites.
             Items = new ObservableCollection<FavouriteModel>(items);

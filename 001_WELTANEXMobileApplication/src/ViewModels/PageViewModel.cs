@@ -199,7 +199,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
         /// </summary>
         public async Task GoBackAsync(INavigationParameters parameters = null, bool? useModalNavigation = default, bool animated = true)
         {
-            await NavigationService.GoBackAsync();
+            await NavigationService.GoBackAsync(parameters, useModalNavigation, animated);
         }
         
         protected void PublishEvent<TEvent, TRequestInfo>(TRequestInfo eventToPublish)
@@ -240,7 +240,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
                 {
                     await executeAfter();
                 }
-                else
+                else if (!authenticated)
                 {
                     // User must authenticate to access this page
                     await NavigateAsync("Login", useModalNavigation: true, animated: false);

@@ -85,6 +85,7 @@ namespace WELTANEX.Mobile.Application.Views
             if (!viewModel.IsOffline)
             {
                 await this.viewModel.ExecutePullToRefresh();
+                ChildrenList.IsBusy = false;
             }
             else
             {
@@ -138,6 +139,17 @@ namespace WELTANEX.Mobile.Application.Views
         private Task CreateBreadcrumbScrollTask()
         {
             return BreadcrumbScrollView.ScrollToAsync(BreadcrumbItemsControl, ScrollToPosition.End, true);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Added again when the page comes back, as OnDisappearing removed it.
+            if (viewModel != null)
+            {
+                viewModel.BreadcrumbsChanged -= OnViewModelBreadcrumbsChanged;
+                viewModel.BreadcrumbsChanged += OnViewModelBreadcrumbsChanged;
+            }
         }
 
         protected override void OnDisappearing()
