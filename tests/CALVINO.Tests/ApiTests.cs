@@ -224,6 +224,14 @@ namespace CALVINO.Tests
         }
 
         [Fact]
+        public async Task A_refused_file_upload_is_reported()
+        {
+            var service = new DocumentDataService(_context.Services.APIService, _context);
+            var refused = await Assert.ThrowsAsync<CreateEntityException>(() => service.AddFileToDocument(Plan, Guid.NewGuid(), "extra.png", new MemoryStream(new byte[] { 1 }), None));
+            Assert.Equal("Revision not found", refused.Message);
+        }
+
+        [Fact]
         public async Task Tasks_details_posts_create_and_attachments()
         {
             var service = new TaskDataService(_context.Services.APIService, _context);

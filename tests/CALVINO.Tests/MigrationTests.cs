@@ -58,5 +58,22 @@ namespace CALVINO.Tests
             foreach (var column in new[] { "DateModified", "Status", "Organisation", "DateRevised" })
                 Assert.Contains(column, documentColumns);
         }
+
+        [Fact]
+        public void Version4CreatesFavouritesWhenIdTokenIsAlreadyThere()
+        {
+            var provider = TestData.NewUserDatabase();
+            using (var conn = provider.GetConnection())
+            {
+                conn.Execute("CREATE TABLE UserProfileModel (ID integer primary key autoincrement not null, UserID varchar, IdToken varchar)");
+                conn.CreateTable<SchemaVersion>();
+                conn.Insert(new SchemaVersion { Version = 3, Description = "UpdateDocumentSummary" });
+            }
+
+            new SqliteMigrator().MigrateOrCreate(provider);
+
+            Assert.Equal(new long[] { 3, 4 }, Versions(provider));
+            Assert.NotEmpty(Columns(provider, "Favourites"));
+        }
     }
 }

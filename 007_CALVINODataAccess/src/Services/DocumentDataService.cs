@@ -114,9 +114,11 @@ namespace CALVINO.DataAccess.Services
 
             using (Telemetry.TrackTime("API AddFileToDocument", new System.Collections.Generic.Dictionary<string, string>() { { "documentID", documentID.ToString() } }))
             {
-                // The upload response is discarded here, so a failed upload goes unreported,
-                // unlike UploadDocumentFile below.
-                await _apiService.UploadDocumentFileAsync(fileName, documentID, revisionID, content, _coreContext.CurrentUser.Token, cancellationToken);
+                // A failed upload becomes a CreateEntityException, as in UploadDocumentFile below.
+                var response = await _apiService.UploadDocumentFileAsync(fileName, documentID, revisionID, content, _coreContext.CurrentUser.Token, cancellationToken);
+
+                if (!response.Success)
+                    throw new CreateEntityException(response.Message);
             }
         }
 

@@ -1,6 +1,7 @@
 using SimpleMigrations;
 using System;
 using System.Diagnostics;
+using System.Linq;
 using CALVINO.DataAccess.Models;
 using CALVINO.DataAccess.Repositories.PersistenceModels;
 using SQLiteNetExtensions.Extensions;
@@ -24,14 +25,15 @@ namespace CALVINO.DataAccess.Repositories.Migration
 			// Errors are logged and swallowed, so a partial run is still recorded as version 4.
 			try
 			{
-				Execute("ALTER TABLE USERPROFILEMODEL ADD COLUMN IdToken NVARCHAR");
+				if (!Connection.GetTableInfo("UserProfileModel").Any(c => c.Name == "IdToken"))
+					Execute("ALTER TABLE USERPROFILEMODEL ADD COLUMN IdToken NVARCHAR");
 				// ImplicitPK makes a property named Id the key, but Favourites already declares
 				// ContainerId as its primary key.
 				Connection.CreateTable<Favourites>(CreateFlags.ImplicitPK);
             }
 			catch (System.Exception ex)
 			{
-				Debug.WriteLine("Error Updating table : " + ex.InnerException?.ToString());
+				Debug.WriteLine("Error Updating table : " + ex.Message);
 			}
 		}
 	}
