@@ -90,6 +90,25 @@ namespace CALVINO.Tests
         }
 
         [Fact]
+        public async Task A_call_the_server_never_answers_ends_when_cancelled()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                var context = new CoreContext();
+                context.Services.APIService.ChangeServer(new Uri("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/"));
+                var call = context.Services.APIService.RetrieveDiscussionDetailsAsync(Pour, "token", new CancellationTokenSource(200).Token);
+                Assert.Same(call, await Task.WhenAny(call, Task.Delay(10000)));
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(() => call);
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
+
+        [Fact]
         public async Task Containers_enterprises_children_and_container()
         {
             var service = new ContainerDataService(_context.Services.APIService, _context);
@@ -270,7 +289,7 @@ namespace CALVINO.Tests
             var documents = new DocumentDataService(_context.Services.APIService, _context);
 
             var pour = await service.DiscussionDetails(Pour, None);
-            Assert.Equal(("Concrete pour date", true, PourPost), (pour.Name, pour.NoDueDate, pour.CurrentThreadID));
+            Assert.Equal(("Concrete pour date", true, PourPost, EntityType.Discussion), (pour.Name, pour.NoDueDate, pour.CurrentThreadID, pour.EntityType));
             Assert.Equal(new[] { "Dana Demo", "Sam Site" }, pour.Recipients.Select(x => x.Name));
             Assert.Equal(new[] { "1" }, pour.Posts.Select(x => x.Reference));
             var post = await service.DiscussionPostDetails(Pour, PourPost, None);

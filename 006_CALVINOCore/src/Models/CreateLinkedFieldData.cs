@@ -37,7 +37,7 @@ namespace CALVINO.Core.Models
                 if (value is bool)
                     Value = (bool)value ? "true" : "false";
                 else if (value is DateTime)
-                    Value = ((DateTime)value).ToString("dd/MM/yyyy");
+                    Value = ((DateTime)value).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 else
                     Value = value.ToString();
             }

@@ -139,10 +139,8 @@ namespace CALVINO.Core.Models
                 list.Add(list2);
             }
 
+            // The model is filled even when the reply's OperationResults report a failure.
             operationResults.Model = list;
-            // Success is forced to true here whatever the reply's OperationResults said, and the
-            // model is filled even without that check.
-            operationResults.Success = true;
 
             return operationResults;
         }

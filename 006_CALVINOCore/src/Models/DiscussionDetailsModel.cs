@@ -9,9 +9,9 @@ namespace CALVINO.Core.Models
     public class DiscussionDetailsModel : PostContainerDetailsBase, IDiscussion
     {
         /// <summary>
-        /// Reports Task rather than Discussion as its entity type.
+        /// Reports Discussion as its entity type.
         /// </summary>
-        public override EntityType EntityType { get { return EntityType.Task; } }
+        public override EntityType EntityType { get { return EntityType.Discussion; } }
 
         public DiscussionDetailsModel()
         {

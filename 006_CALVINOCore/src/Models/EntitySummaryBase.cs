@@ -56,12 +56,12 @@ namespace CALVINO.Core.Models
                 Name = WebUtility.HtmlDecode(json.Value<string>("Name"));
                 HasBeenRead = false;
                 Size = json.Value<string>("Size");
-                DateRevised = JsonHelper.GetFieldValue<DateTime>(json, "DateModified").ToString("d");
+                DateRevised = DateModified.ToString("d");
 
-                Size = JsonHelper.GetFieldValue<string>(json, "Size");
-                Status = WebUtility.HtmlDecode(JsonHelper.GetFieldValue<string>(json, "Status"));
-                Organisation = WebUtility.HtmlDecode(JsonHelper.GetFieldValue<string>(json, "OwnerOrganisationName"));
-                DateRevised = JsonHelper.GetFieldValue<DateTime>(json, "DateModified").ToString("d");
+                Size = json.Value<string>("Size");
+                Status = WebUtility.HtmlDecode(json.Value<string>("Status"));
+                Organisation = WebUtility.HtmlDecode(json.Value<string>("OwnerOrganisationName"));
+                DateRevised = DateModified.ToString("d");
             }
 
             // Drops the author section when there is no author, e.g. "B | 01/02/2020 14:30".

@@ -103,10 +103,9 @@ namespace CALVINO.Core.Models
             if (descriptionToken != null)
                 Description = descriptionToken.Value<string>("Value");
 
-            // Trim is called on the value directly, so an Extension field whose Value is null
-            // throws here.
+            // An Extension field whose Value is null leaves Extension null.
             if (extensionToken != null)
-                Extension = extensionToken.Value<string>("Value").Trim();
+                Extension = extensionToken.Value<string>("Value")?.Trim();
 
             if (fileIDToken != null)
                 FileID = Guid.Parse(fileIDToken.Value<string>("Value"));

@@ -13,14 +13,15 @@ namespace CALVINO.Core.Services
             // Completes only on cancellation; the wrapped task keeps running and is not stopped by
             // this helper.
             var tcs = new TaskCompletionSource<TResult>();
-            cancellationToken.Register(() => tcs.TrySetCanceled());
+            var registration = cancellationToken.Register(() => tcs.TrySetCanceled());
             var wrappedTask = asyncTask;
             var first = await Task.WhenAny(wrappedTask, tcs.Task);
+            registration.Dispose();
             if (first == tcs.Task)
             {
                 // Observes a later fault of the abandoned task so its exception is not left
-                // unobserved once the caller has moved on.
-                await asyncTask.ContinueWith(x => asyncTask.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+                // unobserved once the caller has moved on, without waiting for it.
+                asyncTask.ContinueWith(x => asyncTask.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
             }
             // Awaiting the cancelled source throws TaskCanceledException; otherwise yields the
             // original result or rethrows its fault.
