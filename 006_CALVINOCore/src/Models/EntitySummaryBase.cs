@@ -57,11 +57,8 @@ namespace CALVINO.Core.Models
                 HasBeenRead = false;
                 Size = json.Value<string>("Size");
                 DateRevised = DateModified.ToString("d");
-
-                Size = json.Value<string>("Size");
                 Status = WebUtility.HtmlDecode(json.Value<string>("Status"));
                 Organisation = WebUtility.HtmlDecode(json.Value<string>("OwnerOrganisationName"));
-                DateRevised = DateModified.ToString("d");
             }
 
             // Drops the author section when there is no author, e.g. "B | 01/02/2020 14:30".
