@@ -66,7 +66,7 @@ namespace Obratra.Mobile.Telemetry
     /// Tracks the time.
     /// </summary>
     /// <param name="properties">Properties.</param>
-    /// <returns>An IDIsposable object with a Dispose() done after the work is done.</returns>
+    /// <returns>An IDisposable object with a Dispose() done after the work is done.</returns>
     TimeTracker TrackTime(string eventName, Dictionary<string, string> properties);
     /// <summary>
     /// Sets the debug.

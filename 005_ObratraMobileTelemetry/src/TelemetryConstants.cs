@@ -10,9 +10,9 @@ namespace Obratra.Mobile.Telemetry
 		/// </summary>
 		public const string DurationKey = "Duration";
 		/// <summary>
-		/// The time event event.
+		/// The time tracker event.
 		/// </summary>
-    public const string TimeEventEvent = "TimeTracker";
+    public const string TimeTrackerEvent = "TimeTracker";
 		/// <summary>
 		/// The event name app on initialized event.
 		/// </summary>
@@ -30,8 +30,8 @@ namespace Obratra.Mobile.Telemetry
 		/// </summary>
 		public const string AuthenticatedUserIdKey = "AuthenticatedUserId";
 		/// <summary>
-		/// The identifier un known.
+		/// The identifier used when none is set.
 		/// </summary>
-		public const string IdentifierUnKnown = "Unknown";
+		public const string IdentifierUnknown = "Unknown";
   }
 }

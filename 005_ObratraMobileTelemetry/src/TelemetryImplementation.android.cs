@@ -30,7 +30,7 @@ namespace Obratra.Mobile.Telemetry
 			ValidateInput(eventName, properties);
 			// Shared values are merged into the caller's dictionary before the debug write, so the
 			// debug output matches what is sent.
-			AddIdentifierAndAddtionalProperties(properties);
+			AddIdentifierAndAdditionalProperties(properties);
 			WriteDebugOutput(eventName, properties);
 			Analytics.TrackEvent(eventName, properties);
 		}

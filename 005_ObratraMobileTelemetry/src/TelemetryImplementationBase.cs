@@ -117,20 +117,20 @@ namespace Obratra.Mobile.Telemetry
 		}
 
 		/// <summary>
-		/// Adds the identifier and addtional properties.
+		/// Adds the identifier and additional properties.
 		/// </summary>
 		/// <param name="properties">Properties.</param>
-		protected void AddIdentifierAndAddtionalProperties(Dictionary<string, string> properties)
+		protected void AddIdentifierAndAdditionalProperties(Dictionary<string, string> properties)
 		{
 			if (properties == null)
 				properties = new Dictionary<string, string>();
 			
 			// A missing identifier is sent as "Unknown" rather than being left out.
-			var identifier = Identifier ?? TelemetryConstants.IdentifierUnKnown;
+			var identifier = Identifier ?? TelemetryConstants.IdentifierUnknown;
 
 			// The identifier is written first. An additional property with the key
 			// "AuthenticatedUserId" therefore overwrites it.
-			AddPropertyValue(properties, "AuthenticatedUserId", identifier);
+			AddPropertyValue(properties, TelemetryConstants.AuthenticatedUserIdKey, identifier);
 
 			foreach (var prop in AdditionalProperties)
 			{
