@@ -17,8 +17,7 @@ namespace Obratra.Mobile.DocumentCache.Helper {
         /// </summary>
         public static IFileStatistics Current {
             get {
-                var ret = StatsService.Value;
-                return ret;
+                return StatsService.Value;
             }
         }
 

@@ -44,7 +44,7 @@ namespace Obratra.Mobile.DocumentCache.Helper {
         public Task SetFileAccessedTime(string path, System.DateTime accessedTime)
         {
             // Uses local time; the file must already exist or this throws.
-            global::System.IO.File.SetLastAccessTime(path, accessedTime);
+            File.SetLastAccessTime(path, accessedTime);
             return Task.FromResult(0);
         }
 
