@@ -25,21 +25,21 @@ namespace Obratra.Mobile.Storage
         /// <summary>
         /// Checks for the existing of the item by path.
         /// </summary>
-        Task<ExistenceCheckResult> CheckExistsAsync(string htmlFileName, CancellationToken token = default(CancellationToken));
+        Task<ExistenceCheckResult> CheckExistsAsync(string name, CancellationToken token = default(CancellationToken));
 
         /// <summary>
-        /// Gets a file from this folder by the given attachmentFileName. The result is declared
+        /// Gets a file from this folder by the given name. The result is declared
         /// nullable under #nullable enable, so callers must check for null before using the file.
         /// The token defaults to none, so callers may omit cancellation.
         /// </summary>
-        Task<IFile?> GetFileAsync(string attachmentFileName, CancellationToken token = default(CancellationToken));
+        Task<IFile?> GetFileAsync(string name, CancellationToken token = default(CancellationToken));
 
         /// <summary>
         /// Creates a new folder below the current one.
         /// </summary>
-        /// <param name="temporaryFolderName">Name of the new folder.</param>
-        /// <param name="openIfExists">Determines what happens if a folder with the same name already exists.</param>
-        Task<IFolder?> CreateFolderAsync(string temporaryFolderName, CreationCollisionOption openIfExists, CancellationToken token = default(CancellationToken));
+        /// <param name="desiredName">Name of the new folder.</param>
+        /// <param name="option">Determines what happens if a folder with the same name already exists.</param>
+        Task<IFolder?> CreateFolderAsync(string desiredName, CreationCollisionOption option, CancellationToken token = default(CancellationToken));
 
         /// <summary>
         /// Enumerates the files contained directly in the current folder.
