@@ -76,7 +76,6 @@ namespace WELTANEX.Mobile.Droid
             {
 
                 Android.Net.Uri path = this.Intent.Data;
-                string str;
 
                 // The path is made canonical first, so ".." segments and symbolic links cannot
                 // place an app-private file behind a path that looks external.
@@ -88,14 +87,10 @@ namespace WELTANEX.Mobile.Droid
                     return;
                 }
 
-                str = File.ReadAllText(canonicalPath);
-
-                var lastIndex = path.LastPathSegment;
-
                 IncomingFile incomingFile = new IncomingFile()
                 {
-                    Name = lastIndex,
-                    Content = str
+                    Name = path.LastPathSegment,
+                    Content = File.ReadAllText(canonicalPath)
                 };
 
                 _application.IncomingFile = incomingFile;
@@ -133,8 +128,7 @@ namespace WELTANEX.Mobile.Droid
         public string Backdoor(string action)
         {
             var backdoorService = _application.Container.Resolve<IBackdoorService>();
-            var retVal = backdoorService.Invoke(action);
-            return retVal;
+            return backdoorService.Invoke(action);
         }
          
         static readonly string AppCenterSecret = "<app-center-secret>";
