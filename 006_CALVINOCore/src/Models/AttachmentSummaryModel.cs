@@ -22,7 +22,7 @@ namespace CALVINO.Core.Models
             {
                 // A fresh id is generated on every parse, so parsing the same reply twice yields
                 // different AttachmentIds.
-                AttachmentId = Sequential_Guid.NewSequentialGuid();
+                AttachmentId = SequentialGuid.NewSequentialGuid();
                 SourceHeaderId = containerID;
                 SourceRevisionId = Guid.Empty;
                 ItemHeaderId = Guid.Parse(JsonHelper.GetFieldValue<string>(json, "ID"));

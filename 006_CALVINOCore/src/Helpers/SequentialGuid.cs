@@ -6,7 +6,7 @@ namespace CALVINO.Core.Helpers
     /// <summary>
     /// Unique Guids that also grow with the time they were made.
     /// </summary>
-    public static class Sequential_Guid
+    public static class SequentialGuid
     {
         private static long _lastTicks;
 
