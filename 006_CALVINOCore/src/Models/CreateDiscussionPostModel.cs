@@ -3,7 +3,7 @@ namespace CALVINO.Core.Models
     /// <summary>
     /// Discussion post creation data; carries only the post content.
     /// </summary>
-    public class CreateDiscussionPostModel : CreatePostModeBase
+    public class CreateDiscussionPostModel : CreatePostModelBase
     {
     }
 }

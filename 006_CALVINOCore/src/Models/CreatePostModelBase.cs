@@ -3,7 +3,7 @@ namespace CALVINO.Core.Models
     /// <summary>
     /// Base for post creation data holding the post body.
     /// </summary>
-    public abstract class CreatePostModeBase
+    public abstract class CreatePostModelBase
     {
         public string Content { get; set; }
     }
