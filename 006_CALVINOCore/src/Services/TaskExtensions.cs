@@ -14,8 +14,7 @@ namespace CALVINO.Core.Services
             // this helper.
             var tcs = new TaskCompletionSource<TResult>();
             var registration = cancellationToken.Register(() => tcs.TrySetCanceled());
-            var wrappedTask = asyncTask;
-            var first = await Task.WhenAny(wrappedTask, tcs.Task);
+            var first = await Task.WhenAny(asyncTask, tcs.Task);
             registration.Dispose();
             if (first == tcs.Task)
             {
