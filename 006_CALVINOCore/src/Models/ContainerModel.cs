@@ -54,7 +54,7 @@ namespace CALVINO.Core.Models
                 // first matching field and skips absent ones.
                 var jProperty = json.AsEnumerable<JToken>();
 
-                var discovery = jProperty.Where((JToken x) => x.Value<string>("Name") == "ID").FirstOrDefault();
+                var id = jProperty.Where((JToken x) => x.Value<string>("Name") == "ID").FirstOrDefault();
                 var name = jProperty.Where((JToken x) => x.Value<string>("Name") == "Name").FirstOrDefault();
                 var autoname = jProperty.Where((JToken x) => x.Value<string>("Name") == "AutoName").FirstOrDefault();
                 var description = jProperty.Where((JToken x) => x.Value<string>("Name") == "Description").FirstOrDefault();
@@ -86,7 +86,7 @@ namespace CALVINO.Core.Models
 
                 if (name != null) this.Name = name.Value<string>("Value");
                 if (dateCreated != null) this.DateCreated = dateCreated.Value<DateTime>("Value");
-                if (discovery != null) this.ID = Guid.Parse(discovery.Value<string>("Value"));
+                if (id != null) this.ID = Guid.Parse(id.Value<string>("Value"));
                 if (description != null) this.Description = description.Value<string>("Value");
                 if (autoname != null) this.AutoName = autoname.Value<string>("Value");
                 if (fullPath != null) this.FullPath = fullPath.Value<string>("Value");
