@@ -74,14 +74,12 @@ namespace CALVINO.Core.Models
                 // public-flag refinement done in GetContainerType.
                 if (itemType != null)
                 {
-                    ContainerType t = EnumHelper.ParseEnumFromRawValue(itemType.Value<string>("Value"), ContainerType.Unknown);
-                    this.ContainerType = t;
+                    this.ContainerType = EnumHelper.ParseEnumFromRawValue(itemType.Value<string>("Value"), ContainerType.Unknown);
                 }
 
                 if (parentContainerType != null)
                 {
-                    ContainerType t = EnumHelper.ParseEnumFromRawValue(parentContainerType.Value<string>("Value"), ContainerType.Unknown);
-                    this.ParentContainerType = t;
+                    this.ParentContainerType = EnumHelper.ParseEnumFromRawValue(parentContainerType.Value<string>("Value"), ContainerType.Unknown);
                 }
 
                 if (name != null) this.Name = name.Value<string>("Value");

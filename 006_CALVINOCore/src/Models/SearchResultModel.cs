@@ -61,8 +61,7 @@ namespace CALVINO.Core.Models
             // ItemType field at all the type stays at the enum's default.
             if (itemTypeToken != null)
             {
-                var entityType = EnumHelper.ParseEnumFromRawValue<EntityType>(itemTypeToken.Value<string>("Value"), EntityType.Unknown);
-                _entityType = entityType;
+                _entityType = EnumHelper.ParseEnumFromRawValue<EntityType>(itemTypeToken.Value<string>("Value"), EntityType.Unknown);
             }
             if (stateToken != null)
                 this.State = stateToken.Value<string>("Value");
