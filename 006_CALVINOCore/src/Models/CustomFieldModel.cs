@@ -114,7 +114,7 @@ namespace CALVINO.Core.Models
 
             foreach (var item in items)
             {
-                var list2 = new List<CustomFieldModel>();
+                var groupFields = new List<CustomFieldModel>();
                 // This tests the whole QueryListResponseInfo token, not the current item.
                 if (items.HasValues)
                 {
@@ -130,13 +130,13 @@ namespace CALVINO.Core.Models
                             {
                                 foreach (var fieldValue in fieldValues)
                                 {
-                                    list2.Add(new CustomFieldModel(fieldValue));
+                                    groupFields.Add(new CustomFieldModel(fieldValue));
                                 }
                             }
                         }
                     }
                 }
-                list.Add(list2);
+                list.Add(groupFields);
             }
 
             // The model is filled even when the reply's OperationResults report a failure.
