@@ -79,16 +79,16 @@ namespace CALVINO.Core
                 {
                     while (idx > 0)
                     {
-                        var val = selection.Substring(0, idx);
+                        var entry = selection.Substring(0, idx);
                         selection = selection.Substring(idx + selectionEndMarker.Length);
 
-                        var key = val.Substring(0, val.IndexOf(selectionStringGuidSeparator));
-                        key = key.Substring(selectionStartMarker.Length);
+                        var text = entry.Substring(0, entry.IndexOf(selectionStringGuidSeparator));
+                        text = text.Substring(selectionStartMarker.Length);
 
-                        var guidString = val.Substring(val.IndexOf(selectionStringGuidSeparator) + selectionStringGuidSeparator.Length);
+                        var guidString = entry.Substring(entry.IndexOf(selectionStringGuidSeparator) + selectionStringGuidSeparator.Length);
 
                         // A malformed GUID throws here.
-                        retVal[Guid.Parse(guidString)] = key;
+                        retVal[Guid.Parse(guidString)] = text;
 
                         idx = selection.IndexOf(selectionEndMarker);
                     }
