@@ -31,22 +31,22 @@ namespace CALVINO.Core.Models
             // Index counts every row, including skipped or attachment-only ones, so it records the
             // row's position in the server reply.
             int index = 0;
-            foreach (var children in json["Rows"])
+            foreach (var row in json["Rows"])
             {
                 // Unrecognised or missing ItemType falls to Unknown, and such rows are not added
                 // to the document, discussion or task lists.
-                var type = EnumHelper.ParseEnumFromRawValue(JsonHelper.GetFieldValue<string>(children, "ItemType"), EntityType.Unknown);
+                var type = EnumHelper.ParseEnumFromRawValue(JsonHelper.GetFieldValue<string>(row, "ItemType"), EntityType.Unknown);
                 if (type == EntityType.Document)
                 {
-                    documents.Add(new DocumentSummaryModel(children, index));
+                    documents.Add(new DocumentSummaryModel(row, index));
                 }
                 else if (type == EntityType.Discussion)
                 {
-                    discussions.Add(new DiscussionSummaryModel(children, index));
+                    discussions.Add(new DiscussionSummaryModel(row, index));
                 }
                 else if (type == EntityType.Task)
                 {
-                    tasks.Add(new TaskSummaryModel(children, index));
+                    tasks.Add(new TaskSummaryModel(row, index));
                 }
 
                 // In the four dynamic virtual container types every row, whatever its ItemType, is
@@ -56,7 +56,7 @@ namespace CALVINO.Core.Models
                     || containerType == ContainerType.PublicDynamicVirtualContainer
                     || containerType == ContainerType.PublicDirectDynamicVirtualContainer)
                 {
-                    attachments.Add(new AttachmentSummaryModel(containerID, children));
+                    attachments.Add(new AttachmentSummaryModel(containerID, row));
                 }
 
                 index++;
