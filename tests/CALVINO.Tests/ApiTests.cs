@@ -285,7 +285,7 @@ namespace CALVINO.Tests
         [Fact]
         public async Task Discussions_details_posts_create_and_attachments()
         {
-            var service = new DiscusionDataService(_context.Services.APIService, _context);
+            var service = new DiscussionDataService(_context.Services.APIService, _context);
             var documents = new DocumentDataService(_context.Services.APIService, _context);
 
             var pour = await service.DiscussionDetails(Pour, None);

@@ -17,12 +17,12 @@ namespace CALVINO.DataAccess.Services
     /// Reads here return null on failure, but the create calls throw CreateEntityException with the
     /// service message.
     /// </summary>
-    public class DiscusionDataService : DataServiceBase, IDiscussionDataService
+    public class DiscussionDataService : DataServiceBase, IDiscussionDataService
     {
         private readonly IAPIService _apiService;
         private readonly ICoreContext _coreContext;
 
-        public DiscusionDataService(IAPIService apiService, ICoreContext coreContext)
+        public DiscussionDataService(IAPIService apiService, ICoreContext coreContext)
             : base(coreContext)
         {
             _apiService = apiService;
