@@ -222,18 +222,18 @@ namespace CALVINO.Tests
             var model = new CreateDocumentModel { Name = "Roof plan", Description = "Made by the test", Notes = "n1", Recipients = { new CreateLinkedFieldData(Sam, "Sam Site") } };
             var created = await service.CreateDocument(Drawings, model, None);
             var pdf = DataFile("ground-floor-plan.pdf");
-            var uploaded = await service.UploadDocumentFile("roof.pdf", created.DoumentID, created.RevisionID, new MemoryStream(pdf), None);
-            Assert.Equal((created.DoumentID, created.RevisionID), (uploaded.DoumentID, uploaded.RevisionID));
-            var revised = await service.CreateRevision(created.DoumentID, new CreateDocumentModel { Name = "Roof plan", Notes = "second" }, None);
-            await service.AddFileToDocument(created.DoumentID, revised.RevisionID, "roof-b.png", new MemoryStream(DataFile("site-photo.png")), None);
+            var uploaded = await service.UploadDocumentFile("roof.pdf", created.DocumentID, created.RevisionID, new MemoryStream(pdf), None);
+            Assert.Equal((created.DocumentID, created.RevisionID), (uploaded.DocumentID, uploaded.RevisionID));
+            var revised = await service.CreateRevision(created.DocumentID, new CreateDocumentModel { Name = "Roof plan", Notes = "second" }, None);
+            await service.AddFileToDocument(created.DocumentID, revised.RevisionID, "roof-b.png", new MemoryStream(DataFile("site-photo.png")), None);
 
-            var roof = await service.DocumentDetails(created.DoumentID, Drawings, None);
+            var roof = await service.DocumentDetails(created.DocumentID, Drawings, None);
             Assert.Equal(("Roof plan", "Made by the test", Drawings), (roof.Name, roof.Description, roof.ParentID));
             Assert.Equal(new[] { "A", "B" }, roof.Revisions.Select(x => x.Reference));
             Assert.Equal((revised.RevisionID, "roof-b.png"), (roof.CurrentRevisionID, roof.CurrentRevision.PrimaryFile.Name));
-            var first = await service.RevisionDetails(created.DoumentID, created.RevisionID, None);
+            var first = await service.RevisionDetails(created.DocumentID, created.RevisionID, None);
             Assert.Equal(new[] { "Sam Site" }, first.InternalRecipients.Select(x => x.Name));
-            using (var file = await service.RevisionFile(created.DoumentID, created.RevisionID, Drawings, first.PrimaryFileID, None))
+            using (var file = await service.RevisionFile(created.DocumentID, created.RevisionID, Drawings, first.PrimaryFileID, None))
                 Assert.Equal(pdf.Length, file.Length);
 
             // The server refuses a document where the user may not add one; the message comes through.

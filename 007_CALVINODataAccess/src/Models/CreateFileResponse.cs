@@ -9,11 +9,11 @@ namespace CALVINO.DataAccess.Models
     {
         public CreateFileResponse(Guid documentID, Guid revisionID)
         {
-            DoumentID = documentID;
+            DocumentID = documentID;
             RevisionID = revisionID;
         }
 
-        public Guid DoumentID { get; set; }
+        public Guid DocumentID { get; set; }
 
         public Guid RevisionID { get; set; }
     }
