@@ -41,14 +41,14 @@ namespace CALVINO.DataAccess.Models
 
         /// <summary>
         /// Each pair below round-trips one model through JSON with default Newtonsoft settings; a
-        /// Derialize method must be given a string from the matching Serialize method.
+        /// Deserialize method must be given a string from the matching Serialize method.
         /// </summary>
         public static string SerializeDocument(DocumentDetailsModel model)
         {
             return JsonConvert.SerializeObject(model);
         }
 
-        public static DocumentDetailsModel DerializeDocument(string value)
+        public static DocumentDetailsModel DeserializeDocument(string value)
         {
             return JsonConvert.DeserializeObject<DocumentDetailsModel>(value);
         }
@@ -58,7 +58,7 @@ namespace CALVINO.DataAccess.Models
             return JsonConvert.SerializeObject(model);
         }
 
-        public static RevisionDetailsModel DerializeRevision(string value)
+        public static RevisionDetailsModel DeserializeRevision(string value)
         {
             return JsonConvert.DeserializeObject<RevisionDetailsModel>(value);
         }
@@ -68,7 +68,7 @@ namespace CALVINO.DataAccess.Models
             return JsonConvert.SerializeObject(model);
         }
 
-        public static RevisionSummaryModel DerializeRevisionSummary(string value)
+        public static RevisionSummaryModel DeserializeRevisionSummary(string value)
         {
             return JsonConvert.DeserializeObject<RevisionSummaryModel>(value);
         }
@@ -78,7 +78,7 @@ namespace CALVINO.DataAccess.Models
             return JsonConvert.SerializeObject(model);
         }
 
-        public static ContainerModel DerializeContainer(string value)
+        public static ContainerModel DeserializeContainer(string value)
         {
             return JsonConvert.DeserializeObject<ContainerModel>(value);
         }
