@@ -82,7 +82,7 @@ namespace CALVINO.Tests
 
             // The user profile calls: the sign-in server's address and the profile of the login.
             var profiles = new UserProfileService(null, _context.Services.APIService);
-            var auth = await profiles.GetAuthLocationAsyn();
+            var auth = await profiles.GetAuthLocationAsync();
             Assert.Equal(_server.Address.ToString().TrimEnd('/'), auth.AuthServiceUrl);
             Assert.Equal("WeltanexMobile", auth.ClientId);
             var profile = await profiles.GetProfileLoginAsync(new Guid(_context.CurrentUser.ID), _context.CurrentUser.Token);

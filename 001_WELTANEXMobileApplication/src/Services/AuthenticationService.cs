@@ -55,7 +55,7 @@ namespace WELTANEX.Mobile.Application.Services
         /// </summary>
         public async Task<AuthenticationTokenModel> RequestLoginAsync(IBrowser loginWebView)
         {
-            var authService = await _userProfileService.GetAuthLocationAsyn();
+            var authService = await _userProfileService.GetAuthLocationAsync();
             var oidcClient = new OidcClient(_identityClientFactory.GetClientOptions(loginWebView, authService));
             var result = await oidcClient.LoginAsync(new LoginRequest());
             if (result.IsError) return null;
@@ -162,7 +162,7 @@ namespace WELTANEX.Mobile.Application.Services
 
         private async Task<OidcClient> CreateOidcClientAsync(IBrowser browser)
         {
-            var authService = await _userProfileService.GetAuthLocationAsyn();
+            var authService = await _userProfileService.GetAuthLocationAsync();
             return new OidcClient(_identityClientFactory.GetClientOptions(browser, authService));
         }
 

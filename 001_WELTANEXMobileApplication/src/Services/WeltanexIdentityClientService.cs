@@ -33,7 +33,7 @@ namespace WELTANEX.Mobile.Application.Services
         /// </summary>
         public async Task<AuthenticationTokenModel> LoginAsync(string previousUsername)
         {
-            var authService = await _userProfileService.GetAuthLocationAsyn();
+            var authService = await _userProfileService.GetAuthLocationAsync();
             var result = await ShowExternalBrowser(previousUsername, authService);
             if (result.IsError)
             {
@@ -53,7 +53,7 @@ namespace WELTANEX.Mobile.Application.Services
         {
             var webView = _containerService.Resolve<IBrowser>();
             
-            var authService = await _userProfileService.GetAuthLocationAsyn();
+            var authService = await _userProfileService.GetAuthLocationAsync();
 
             var localOptions = _idClientFactory.GetClientOptions(webView, authService);
             var oidcClient = new OidcClient(localOptions);

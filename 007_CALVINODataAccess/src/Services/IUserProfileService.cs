@@ -17,6 +17,6 @@ namespace CALVINO.DataAccess.Services
         /// </summary>
         Task<UserDetailProfileModel> GetProfileLoginAsync(Guid loginId, string accessToken);
      
-        Task<AuthService> GetAuthLocationAsyn();
+        Task<AuthService> GetAuthLocationAsync();
     }
 }

@@ -44,7 +44,7 @@ namespace CALVINO.DataAccess.Services
             }
         }
 
-        public async Task<AuthService> GetAuthLocationAsyn()
+        public async Task<AuthService> GetAuthLocationAsync()
         {
 
             // Timed without properties, because no identifier is involved.
