@@ -50,8 +50,7 @@ namespace CALVINO.DataAccess.Services
             // Timed without properties, because no identifier is involved.
             using (Telemetry.TrackTime("API GetAuthLocation"))
             {
-                var result = (await _apiService.GetAuthServiceAsync());
-                return result;
+                return await _apiService.GetAuthServiceAsync();
             }
         }
     }
