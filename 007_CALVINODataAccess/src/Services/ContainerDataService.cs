@@ -287,8 +287,7 @@ namespace CALVINO.DataAccess.Services
 
         public static async Task<ContainerContentsModel> ContainerContents(this IContainerDataService service, Guid containerID, CancellationToken cancellationToken)
         {
-            // The cast accepts any int, so 9999 need not be a named ContainerType member.
-            return await service.ContainerContents(containerID, (ContainerType)9999, cancellationToken);
+            return await service.ContainerContents(containerID, ContainerType.Unknown, cancellationToken);
         }
 
         /// <summary>
