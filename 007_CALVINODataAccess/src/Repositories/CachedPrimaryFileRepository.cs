@@ -80,20 +80,20 @@ namespace CALVINO.DataAccess.Repositories
             };
         }
 
-        private CachedPrimaryFileModel PersistenceToCachedPrimaryFileModel(CachedPrimaryFile persistenceContainer)
+        private CachedPrimaryFileModel PersistenceToCachedPrimaryFileModel(CachedPrimaryFile persistence)
         {
             // Lets lookup methods pass through a missing row as null.
-            if (persistenceContainer == null)
+            if (persistence == null)
                 return null;
 
             return new CachedPrimaryFileModel()
             {
-                DocumentId = persistenceContainer.DocumentId,
-                RevisionId = persistenceContainer.RevisionId,
-                FileId = persistenceContainer.FileId,
-                Extension = persistenceContainer.Extension,
-                DateModified = persistenceContainer.DateModified,
-                Size = persistenceContainer.Size,
+                DocumentId = persistence.DocumentId,
+                RevisionId = persistence.RevisionId,
+                FileId = persistence.FileId,
+                Extension = persistence.Extension,
+                DateModified = persistence.DateModified,
+                Size = persistence.Size,
             };
         }
     }
