@@ -26,8 +26,8 @@ namespace CALVINO.DataAccess.Repositories
         {
             // The single & evaluates both comparisons; an existing row with the same source header
             // and item revision is left unchanged, so this only inserts.
-            var query = await SqliteAsyncConnection.FindAsync<Attachment>(p => p.SourceHeaderId == document.SourceHeaderId & p.ItemRevisionId == document.ItemRevisionId);
-            if (query == null)
+            var existing = await SqliteAsyncConnection.FindAsync<Attachment>(p => p.SourceHeaderId == document.SourceHeaderId & p.ItemRevisionId == document.ItemRevisionId);
+            if (existing == null)
             {
                 await SqliteAsyncConnection.InsertOrReplaceAsync(AttachmentSummaryModelToPersistence(document));
             }
