@@ -14,7 +14,7 @@ namespace CALVINO.DataAccess.Services
         /// </summary>
         string GetValueOrDefault(string key, string defaultValue);
 
-        bool GetValueOrDefault(string key, bool value);
+        bool GetValueOrDefault(string key, bool defaultValue);
 
         void SaveAppSetting(string key, string value);
 
