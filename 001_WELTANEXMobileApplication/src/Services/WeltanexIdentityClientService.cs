@@ -17,12 +17,12 @@ namespace WELTANEX.Mobile.Application.Services
     public class WeltanexIdentityClientService : IWeltanexIdentityClientService
     {
         IIdentityModelClientFactory _idClientFactory;
-        readonly IContainerProvider _containerService;
+        readonly IContainerProvider _container;
         readonly IUserProfileService _userProfileService;
         public WeltanexIdentityClientService(IIdentityModelClientFactory idClientFactory, IUserProfileService userProfileService)
         {
             _idClientFactory = idClientFactory;
-            _containerService = PrismApplicationBase.Current.Container;
+            _container = PrismApplicationBase.Current.Container;
             _userProfileService = userProfileService;
         }
 
@@ -51,7 +51,7 @@ namespace WELTANEX.Mobile.Application.Services
         /// </summary>
         public async Task LoginOutAsync(string localIdentityToken)
         {
-            var webView = _containerService.Resolve<IBrowser>();
+            var webView = _container.Resolve<IBrowser>();
             
             var authService = await _userProfileService.GetAuthLocationAsync();
 
@@ -88,7 +88,7 @@ namespace WELTANEX.Mobile.Application.Services
 
         private async Task<LoginResult> ShowExternalBrowser(string previousUsername, AuthService authService)
         {
-            var webView = _containerService.Resolve<IBrowser>();
+            var webView = _container.Resolve<IBrowser>();
 
             var localOptions = _idClientFactory.GetClientOptions(webView,authService);
 
