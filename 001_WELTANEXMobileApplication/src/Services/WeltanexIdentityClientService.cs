@@ -77,8 +77,8 @@ namespace WELTANEX.Mobile.Application.Services
             {
                 // VID clients get the end-session URL with the token and post-logout target in the
                 // query string, and the separate post-logout option is cleared.
-                string _redirectUri= string.Format("{0}connect/endsession?id_token_hint={1}&post_logout_redirect_uri={2}",localOptions.Authority,localIdentityToken, idServerLogout);
-                oidcClient.Options.RedirectUri = _redirectUri;
+                string redirectUri= string.Format("{0}connect/endsession?id_token_hint={1}&post_logout_redirect_uri={2}",localOptions.Authority,localIdentityToken, idServerLogout);
+                oidcClient.Options.RedirectUri = redirectUri;
                 oidcClient.Options.PostLogoutRedirectUri = "";
             }
 
