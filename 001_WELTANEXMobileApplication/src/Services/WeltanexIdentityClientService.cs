@@ -40,9 +40,7 @@ namespace WELTANEX.Mobile.Application.Services
                 return null;
             }
             // Runs only after a successful login, because it reads claims from result.User.
-            var tokenModel = await BuildTokenModel(result, authService);
-
-            return tokenModel;
+            return await BuildTokenModel(result, authService);
         }
 
         /// <summary>
@@ -99,9 +97,7 @@ namespace WELTANEX.Mobile.Application.Services
                 BrowserDisplayMode = DisplayMode.Visible,
                 BackChannelExtraParameters = new System.Collections.Generic.Dictionary<string, string> {{"username", previousUsername}, {"promptValue", "login"}},
             };
-            var result = await oidcClient.LoginAsync(request);         
-
-            return result;
+            return await oidcClient.LoginAsync(request);
         }
 
         /// <summary>
