@@ -67,20 +67,18 @@ namespace WELTANEX.Mobile.Application.Services
         private WeltanexDocument ConvertToWeltanexDocument(CALVINO.Core.Models.EntitySummaryBase entity)
         {
             //Not all control files have a size. Use 0 in this scenario. 
-            Int64.TryParse(entity.Size, out var s);
+            Int64.TryParse(entity.Size, out var size);
 
-            var fi = new WeltanexDocument
+            return new WeltanexDocument
             {
                 DocumentContainerId = entity.ID,
                 RevisionId = entity.RevisionID,
                 FileId = entity.FileID,
                 Extension = entity.Extension,
-                Size = s,
+                Size = size,
                 ModifiedTime = entity.DateModified,
                 CurrentContextID = entity.CurrentContextID
             };
-
-            return fi;
         }
 
         
