@@ -7,6 +7,6 @@ namespace WELTANEX.Mobile.Application.Interfaces
     public interface ISyncServiceContainerRequest
     {
         // use the semaphore.Release() at the end of the body of your ProcessRequest.
-        Task ProcessRequest(int maxRetryAttempts, int retryWaitPeriodMilliseconds, SemaphoreSlim _semaphore);
+        Task ProcessRequest(int maxRetryAttempts, int retryWaitPeriodMilliseconds, SemaphoreSlim semaphore);
     }
 }

@@ -110,7 +110,7 @@ namespace WELTANEX.Mobile.Application.Services
             /// Runs in the background, so a request that still fails after its last attempt, or is
             /// cancelled, is dropped.
             /// </summary>
-            public async Task ProcessRequest(int maxRetryAttempts, int retryWaitPeriodMilliseconds, SemaphoreSlim _semaphore)
+            public async Task ProcessRequest(int maxRetryAttempts, int retryWaitPeriodMilliseconds, SemaphoreSlim semaphore)
             {
                 try
                 {
@@ -140,7 +140,7 @@ namespace WELTANEX.Mobile.Application.Services
                 }
                 finally
                 {
-                    _semaphore.Release();
+                    semaphore.Release();
                 }
             }
         }
