@@ -148,9 +148,7 @@ namespace WELTANEX.Mobile.Application.Services
 
         public async Task<ContainerModel> GetContainer(Guid containerId, CancellationToken cancellationToken)
         {
-            var containerRepository = _containerRepositoryWrapper;
-            var container = await containerRepository.GetContainer(containerId);
-            return container;
+            return await _containerRepositoryWrapper.GetContainer(containerId);
         }
 
         public async Task<ContainerContentsModel> GetContainerContentsAsync(Guid containerId, ContainerType containerType, CancellationToken cancellationToken)
@@ -173,8 +171,7 @@ namespace WELTANEX.Mobile.Application.Services
 
         public async Task<DocumentSummaryModel> GetDocumentAsync(Guid documentId, CancellationToken cancellationToken)
         {
-            var document = await _documentRepositoryWrapper.GetDocumentByDocumentIDAsync(documentId);
-            return document;
+            return await _documentRepositoryWrapper.GetDocumentByDocumentIDAsync(documentId);
         }
 
         public async Task<ContainerContentsModel> GetContainerContentsWithNetworkUpdateAsync(Guid containerId, ContainerType containerType, CancellationToken cancellationToken)
@@ -286,15 +283,12 @@ namespace WELTANEX.Mobile.Application.Services
 
         public async Task<List<FavouriteModel>> GetFavouritesAsync()
         {
-            var repository = _favouriteRepositoryWrapper;
-            var favouritesLst = await repository.GetFavourites();
-            return favouritesLst;
+            return await _favouriteRepositoryWrapper.GetFavourites();
         }
 
         public async Task<IEnumerable<ContainerModel>> GetContainerAncestors(Guid containerId)
         {
-            var repository = _containerRepositoryWrapper;
-            return await repository.GetContainerAncestors(containerId);
+            return await _containerRepositoryWrapper.GetContainerAncestors(containerId);
         }
 
         /// <summary>
