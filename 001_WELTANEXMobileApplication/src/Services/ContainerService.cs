@@ -33,10 +33,10 @@ namespace WELTANEX.Mobile.Application.Services
         /// </summary>
         public Guid EnterpriseParentId => new Guid("FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF");
         /// <summary>
-        /// Starts as a value outside the known container types, so RetrieveVCItems treats contents
-        /// as non-VC until a contents request sets a real type.
+        /// Starts as Unknown, so RetrieveVCItems treats contents as non-VC until a contents request
+        /// sets a real type.
         /// </summary>
-        private ContainerType _containerType { get; set; } = (ContainerType)9999;
+        private ContainerType _containerType { get; set; } = ContainerType.Unknown;
 
 
 
