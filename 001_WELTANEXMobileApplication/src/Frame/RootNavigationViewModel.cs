@@ -50,9 +50,9 @@ namespace WELTANEX.Mobile.Application.Frame
         /// A new command is built on every read, and running it always throws
         /// NotSupportedException.
         /// </summary>
-        public ICommand NavigateCommand => new DelegateCommand(DoThing);
+        public ICommand NavigateCommand => new DelegateCommand(Navigate);
 
-        private void DoThing()
+        private void Navigate()
         {
             throw new NotSupportedException();
         }
