@@ -39,8 +39,8 @@ namespace WELTANEX.Mobile.Application.ViewModels
         private ILoginPageView _view;
         private ICommand _goBackCommand;
         private ICommand _changeDatacenterCommand;
-        private ICommonSettings _cs;
-        private IEnvironmentSettings _es;
+        private ICommonSettings _commonSettings;
+        private IEnvironmentSettings _environmentSettings;
         private string _statusText;
         private bool _isLoggingIn;
         private ICommand _retryCommand;
@@ -141,33 +141,33 @@ namespace WELTANEX.Mobile.Application.ViewModels
         /// <summary>
         /// IsOffline depends on these settings, so it is notified whenever they are replaced.
         /// </summary>
-        public ICommonSettings _commonSettings
+        public ICommonSettings CommonSettings
         {
-            get => _cs;
+            get => _commonSettings;
             set
             {
-                if (Equals(_cs, value)) return;
-                _cs = value;
+                if (Equals(_commonSettings, value)) return;
+                _commonSettings = value;
                 OnPropertyChanged(nameof(IsOffline));
-                OnPropertyChanged(nameof(_commonSettings));
+                OnPropertyChanged(nameof(CommonSettings));
             }
         }
 
-        public IEnvironmentSettings _environmentSettings
+        public IEnvironmentSettings EnvironmentSettings
         {
-            get => _es;
+            get => _environmentSettings;
             set
             {
-                if (Equals(_es, value)) return;
-                _es = value;
-                OnPropertyChanged(nameof(_environmentSettings));
+                if (Equals(_environmentSettings, value)) return;
+                _environmentSettings = value;
+                OnPropertyChanged(nameof(EnvironmentSettings));
             }
         }
 
         /// <summary>
         /// The app counts as offline when offline mode is set or the device has no network access.
         /// </summary>
-        public bool IsOffline { get => _commonSettings.OfflineMode || Connectivity.NetworkAccess == NetworkAccess.None; }
+        public bool IsOffline { get => CommonSettings.OfflineMode || Connectivity.NetworkAccess == NetworkAccess.None; }
 
         private bool _isLoading = true;
         private bool _isLoginWebViewVisible = false;
@@ -183,8 +183,8 @@ namespace WELTANEX.Mobile.Application.ViewModels
             _authenticationService = authenticationService;
             _apiService = apiService;
             // The settings must be assigned before DataCenter is read below.
-            _commonSettings = commonSettings;
-            _environmentSettings = environmentSettings;
+            CommonSettings = commonSettings;
+            EnvironmentSettings = environmentSettings;
 
             // Retry is only enabled while an error is shown; IsErrorVisible refreshes its state.
             RetryCommand = new Command(async () => await DemandInternalBrowserLogin(false), () => IsErrorVisible);
@@ -195,7 +195,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
             ChangeDatacenterCommand = new Command(ChangeDatacenterCommandAction);
             GoBackCommand = new Command(GotoIntroScreenCommandAction);
 
-            DataCenter = _environmentSettings.MostRecentEnvironmentKey;
+            DataCenter = EnvironmentSettings.MostRecentEnvironmentKey;
         }
 
         private async void GotoIntroScreenCommandAction()
