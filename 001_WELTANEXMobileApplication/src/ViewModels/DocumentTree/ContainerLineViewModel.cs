@@ -42,9 +42,7 @@ namespace WELTANEX.Mobile.Application.ViewModels.DocumentTree
 
         private static string GetIconForContainerType(ContainerType containerType)
         {
-            var icon = ContainerHelper.GetIconFilenameForContainerType(containerType);
-
-            return icon;
+            return ContainerHelper.GetIconFilenameForContainerType(containerType);
         }
 
         /// <summary>
