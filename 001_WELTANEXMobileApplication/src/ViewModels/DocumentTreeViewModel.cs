@@ -752,14 +752,14 @@ namespace WELTANEX.Mobile.Application.ViewModels
             }
         }
 
-        public async Task OnFavouriteUpdated(DocumentTreeLineViewModel containerId)
+        public async Task OnFavouriteUpdated(DocumentTreeLineViewModel updatedLine)
         {
             await _childrenLock.WaitAsync();
             try
             {
                 // The match is by reference, so only the same line object published by
                 // OnFavouriteSelected is found.
-                if (Children.FirstOrDefault(x => x == containerId) is ContainerLineViewModel oldContainerViewModel)
+                if (Children.FirstOrDefault(x => x == updatedLine) is ContainerLineViewModel oldContainerViewModel)
                 {
                     await DelayForDataGridUpdate();
                 }
