@@ -985,7 +985,7 @@ namespace WELTANEX.Mobile.Application.ViewModels
             if ((item.Name?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.CreatedBy?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.Size?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
-                (item.Description?.ToString().ToLower().Contains(FilterText.ToLower()) ?? false) ||
+                (item.Description?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.DateCreated.ToString().ToLower().Contains(FilterText.ToLower()) ||
                 (item.Revision?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.Status?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
@@ -1005,13 +1005,13 @@ namespace WELTANEX.Mobile.Application.ViewModels
             // Same rule as for folders, with extra fields read from the underlying document. A
             // missing due date never matches.
             if ((item.Author?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
-                (item._document.AssignedTo?.ToString().ToLower().Contains(FilterText.ToLower()) ?? false) ||
+                (item._document.AssignedTo?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.Name?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.DateCreated.ToString().ToLower().Contains(FilterText.ToLower()) ||
                 (item.DateModified.ToString().ToLower().Contains(FilterText.ToLower()) ||
                 (item.Description?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item._document.Extension?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
-                (item._document.RevisionRef?.ToString().ToLower().Contains(FilterText.ToLower()) ?? false) ||
+                (item._document.RevisionRef?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item.Status?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item._document.State?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
                 (item._document.ParentName?.ToLower().Contains(FilterText.ToLower()) ?? false) ||
