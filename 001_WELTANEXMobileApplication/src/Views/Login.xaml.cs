@@ -51,7 +51,7 @@ namespace WELTANEX.Mobile.Application.Views {
             return true;
         }
         
-        private void bntGoBack_Clicked(object sender, System.EventArgs e) {
+        private void btnGoBack_Clicked(object sender, System.EventArgs e) {
             WELTANEX.Mobile.Application.ViewModels.LoginViewModel viewModel = this.BindingContext as WELTANEX.Mobile.Application.ViewModels.LoginViewModel;
             viewModel?.GoBackCommand.Execute(null);
         }
