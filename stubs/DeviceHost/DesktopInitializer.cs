@@ -1,4 +1,5 @@
-// Stand-in for 002's AndroidInitializer (MainActivity.cs): registers this machine's versions of the device services.
+// Stand-in for WELTANEX.Mobile.Droid's AndroidInitializer (MainActivity.cs): registers this machine's versions
+// of the device services.
 using IdentityModel.OidcClient.Browser;
 using Obratra.Mobile.Common.Localization;
 using Prism;

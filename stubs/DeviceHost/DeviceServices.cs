@@ -1,4 +1,4 @@
-// Stand-ins for 002's device services (WELTANEX.Mobile.Droid.Platform): NativeViewerService, Platform.BaseUrl,
+// Stand-ins for the Android start's device services (WELTANEX.Mobile.Droid.Platform): NativeViewerService, Platform.BaseUrl,
 // AndroidSupportedFileExtensions, SleepModeService, DeviceInfoServiceImplementation and CookieCutter, as plain
 // versions for this machine.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for 002's WELTANEX.Mobile.Droid.Localization.Localize: the device language is this machine's current
+// Stand-in for WELTANEX.Mobile.Droid.Localization.Localize: the device language is this machine's current
 // culture (PlatformCulture reads it); ILocalize has no members the shared code calls.
 using Obratra.Mobile.Common.Localization;
 

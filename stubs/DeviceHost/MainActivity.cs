@@ -1,4 +1,4 @@
-// Stand-in for 002's MainActivity: starts the shared app as its OnCreate does (telemetry first, then
+// Stand-in for WELTANEX.Mobile.Droid's MainActivity: starts the shared app as its OnCreate does (telemetry first, then
 // new App(initializer), then the platform starts it) and offers the Backdoor that UI test tooling calls.
 using FFImageLoading.Svg.Forms;
 using Obratra.Mobile.Telemetry;
